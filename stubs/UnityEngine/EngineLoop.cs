@@ -130,10 +130,14 @@ namespace UnityEngine
             }
         });
 
-        static void Broadcast(Msg msg) => ForEachBehaviour(mb =>
+        // Only behaviours that are enabled when the phase begins take part: one enabled during the
+        // phase waits for the next frame, as Unity's behaviour lists do.
+        static void Broadcast(Msg msg)
         {
-            if (mb._enableSent && mb._started && mb._messages[(int)msg] != null) Send(mb, msg);
-        });
+            List<MonoBehaviour> taking = behaviours.FindAll(mb => !mb._destroyed && mb._enableSent && mb._started && mb._messages[(int)msg] != null);
+            foreach (MonoBehaviour mb in taking)
+                if (!mb._destroyed && mb._enableSent) Send(mb, msg);
+        }
 
         // ---- messages -------------------------------------------------------------------------
 
