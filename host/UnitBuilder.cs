@@ -91,7 +91,10 @@ public static class UnitBuilder
 
         pool._WholeMagicFireMissileList = Pool<MagicFireMissile>(pool._FireMissileRoot, 5, 0.3f,
             (m, fx) => m.FXSpawn = fx, o => o.AddComponent<MagicalFX.FX_Mover>());
-        pool._WholeIceSpikeList = Pool<MagicIceSpike>(pool._IceSpikeRoot, 6, 0.5f);
+        // A spike stands on the planet along its forward and is sunk 0.4 per step into the ground,
+        // so its trigger sits up along forward, where the ice sticks out of the surface.
+        pool._WholeIceSpikeList = Pool<MagicIceSpike>(pool._IceSpikeRoot, 6, 0f, null,
+            o => { var s = o.AddComponent<SphereCollider>(); s.isTrigger = true; s.center = new Vector3(0f, 0f, 1f); s.radius = 0.8f; });
         pool._WholeMagicIceWaveList = Pool<MagicIceWave>(pool._IceWaveRoot, 8, 0.4f, (m, fx) => m.FXSpawn = fx);
         pool._WholeMagicIceShardList = Pool<MagicIceShard>(pool._IceShardRoot, 2, 0.6f,
             (m, fx) => m.FXSpawn = fx, o => o.AddComponent<Rigidbody>().mass = 1000f);
@@ -100,7 +103,10 @@ public static class UnitBuilder
         pool._WholeMagicDarkStompList = Pool<MagicDarkStomp>(pool._DarkStompRoot, 6, 0f, null,
             o => { var b = o.AddComponent<BoxCollider>(); b.isTrigger = true; b.size = new Vector3(1.5f, 1f, 1.5f); });
         pool._WholeMagicDarkPillarList = Pool<MagicDarkPillar>(pool._DarkPillarRoot, 3, 1f);
-        pool._WholeMagicHellGateList = Pool<MagicHellGate>(pool._HellGateRoot, 4, 1.5f);
+        // The gate stands 10.5 ahead of its caster at chest height along her tangent; on these
+        // radius-10 planets that is about 4.5 above the ground, so its ring reaches down to the
+        // units walking under it.
+        pool._WholeMagicHellGateList = Pool<MagicHellGate>(pool._HellGateRoot, 4, 4f);
     }
 
     /// <summary>count inactive magic objects under root: a trigger sphere of the radius (none for

@@ -78,7 +78,14 @@ public class UnitPlayer : MonoBehaviour
     private Quaternion _WeaponLocalRot;
     private Vector3 _WeaponLocalScale;
     private bool _IsStarted;
-    private Vector3 _Heading;
+    // Kept in the parent's frame: the planet turns its children, and a heading fixed in world
+    // space would slowly turn a standing unit on the turning surface.
+    private Vector3 _HeadingInParent;
+    private Vector3 _Heading
+    {
+        get { return transform.parent != null ? transform.parent.rotation * _HeadingInParent : _HeadingInParent; }
+        set { _HeadingInParent = transform.parent != null ? Quaternion.Inverse(transform.parent.rotation) * value : value; }
+    }
     private int _DropStunCount;
     private float _WhirlTime;
     private float _StealthTime;
@@ -322,6 +329,13 @@ public class UnitPlayer : MonoBehaviour
         if (!_IsDeath) KeepHeading();
     }
 
+    // Right after UnitBalancer's reset in the same physics step, so the Update phase (taps,
+    // coroutines that cast along the caster's forward) sees the unit's own heading.
+    void OnTriggerStay(Collider other)
+    {
+        if (!_IsDeath && other.CompareTag("Planet")) KeepHeading();
+    }
+
     /// <summary>
     /// UnitBalancer stands the unit up with `transform.up = ...`, which also resets its heading;
     /// this turns it back to the heading it had, on the plane of its current up.
@@ -380,7 +394,13 @@ public class UnitPlayer : MonoBehaviour
 
     void OnCollisionStay(Collision collision)
     {
-        if (collision.gameObject.CompareTag("Planet")) _IsFirstLanding = false;
+        if (collision.gameObject.CompareTag("Planet"))
+        {
+            // The planet turns under a falling unit, so the fall ends in a sideways slide that only
+            // the drag slows (the physics has no friction): a unit stops where it first lands.
+            if (_IsFirstLanding) _RigidBody.velocity = Vector3.zero;
+            _IsFirstLanding = false;
+        }
         else if (collision.gameObject.CompareTag("rock")) _IsContactedWithRock = true;
     }
 
@@ -610,10 +630,13 @@ public class UnitPlayer : MonoBehaviour
         if (!_MeeleeWeapon._IsFlying) _MeeleeWeapon.transform.localPosition = _WeaponLocalPos;
     }
 
+    // The blink's `transform.forward = ...` also tips the unit off its planet's up; it is stood up
+    // again before the next physics step pushes its tilted body out of the ground.
     void Blink()
     {
         _UnitMagicPool.BlinkToTargetsBack();
         _Heading = transform.forward;
+        if (_MotherPlanet != null) transform.up = transform.position - _MotherPlanet.transform.position;
         KeepHeading();
     }
 
