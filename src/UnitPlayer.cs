@@ -261,6 +261,13 @@ public class UnitPlayer : MonoBehaviour
         _BasicCoolTime = Mathf.Max(0.3f, 1.2f - 0.03f * _DEXAll);
         _ATKCoolTime = _BasicCoolTime;
 
+        // Zombies are the planets' fodder: half the HP and half the attack rate of the hero they copy.
+        if (_CurrTeamType == TeamType.Zombie)
+        {
+            _MaxHP /= 2;
+            _BasicCoolTime = _ATKCoolTime = _ATKCoolTime * 2f;
+        }
+
         _CurrHP = Mathf.Min(_CurrHP, _MaxHP);
         _CurrMP = Mathf.Min(_CurrMP, _MaxMP);
     }
@@ -464,13 +471,14 @@ public class UnitPlayer : MonoBehaviour
     public void Action1()
     {
         if (_MeeleeWeapon._IsFlying || !ReadyFor(0)) return;
-        _ATKStunCount = 30;
+        // A zombie's bite infects instead of knocking down.
+        _ATKStunCount = _CurrTeamType == TeamType.Zombie ? 0 : 30;
         Swing(20);
         Spend(0, 2);
     }
 
-    // Action2: skill A. A case that cannot happen now (nothing free in the pool, no target)
-    // returns before anything is paid.
+    // Action2: skill A. A case that cannot happen now (nothing free in the pool, Ami with no
+    // target) returns before anything is paid.
     public void Action2()
     {
         if (_CurrTeamType == TeamType.Zombie || !ReadyFor(MP_SKILL_A)) return;

@@ -146,6 +146,7 @@ public class CombatTests
         var back = Summon(gm, "Zombie", 2.5f, facing: false);
         var human = Summon(gm, "AI", 3f);
         front._DEX = back._DEX = 0;
+        front._CurrHP = 500;
 
         Assert.Equal(11, Hit(front, () => front.GotDMG(ken, false, 0)));    // 13 - CON 5 / 2
         Assert.Equal(9, Hit(front, () => ken.DealTargetByMagic(front)));     // 5 + 2 x INT 4, less WIS 4
