@@ -68,19 +68,7 @@ public class GameSceneTests
     }
 
     [Theory]
-    [InlineData(CharacterType.Ken)]
-    [InlineData(CharacterType.Faye)]
-    [InlineData(CharacterType.Reiji)]
-    [InlineData(CharacterType.Ami)]
-    [InlineData(CharacterType.Tsuyu)]
-    [InlineData(CharacterType.Fumiko)]
-    [InlineData(CharacterType.Masa)]
-    [InlineData(CharacterType.Sensei)]
-    [InlineData(CharacterType.Yuka)]
-    [InlineData(CharacterType.Ai)]
-    [InlineData(CharacterType.Aki)]
-    [InlineData(CharacterType.Eri)]
-    [InlineData(CharacterType.Hara)]
+    [MemberData(nameof(HeroTests.Heroes), MemberType = typeof(HeroTests))]
     public void J10_ChosenHeroIsActiveSeatedOnItsPlanetWithTheCameraAttached(CharacterType type)
     {
         var gm = Play.Game1(type);

@@ -11,21 +11,16 @@ namespace GooglePlayGames.BasicApi
 {
     public struct PlayGamesClientConfiguration
     {
-        public bool EnableSavedGames;
-
         public class Builder
         {
-            bool _EnableSavedGames;
-
             public Builder EnableSavedGames()
             {
-                _EnableSavedGames = true;
                 return this;
             }
 
             public PlayGamesClientConfiguration Build()
             {
-                return new PlayGamesClientConfiguration { EnableSavedGames = _EnableSavedGames };
+                return new PlayGamesClientConfiguration();
             }
         }
     }
@@ -40,8 +35,6 @@ namespace GooglePlayGames
         public static bool DebugLogEnabled;
 
         readonly Local _Local = new Local();
-
-        public PlayGamesClientConfiguration Configuration { get; private set; }
 
         // Achievement id -> the highest progress reported, in percent.
         public readonly Dictionary<string, double> AchievementProgress = new Dictionary<string, double>();
@@ -58,7 +51,7 @@ namespace GooglePlayGames
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            _Instance = new PlayGamesPlatform { Configuration = configuration };
+            _Instance = new PlayGamesPlatform();
         }
 
         public static PlayGamesPlatform Activate()

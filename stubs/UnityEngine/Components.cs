@@ -50,9 +50,7 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public void SetFloat(int nameID, float value) => _floats[nameID] = value;
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public float GetFloat(int nameID) => _floats.TryGetValue(nameID, out float v) ? v : 0f;
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
     }
 
     public class ParticleSystem : Component

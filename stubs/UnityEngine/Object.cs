@@ -264,7 +264,7 @@ namespace UnityEngine
         static readonly Assembly Engine = typeof(Object).Assembly;
 
         static bool IsSerializedField(FieldInfo f) =>
-            !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType);
+            !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && f.IsPublic && IsSerializable(f.FieldType);
 
         static bool IsSerializable(Type t)
         {
@@ -404,8 +404,4 @@ namespace UnityEngine
             return plain;
         }
     }
-
-    /// <summary>Marks a non-public script field as serialized.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
 }

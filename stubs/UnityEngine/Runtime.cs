@@ -74,7 +74,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(message ?? "Null");
-        public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + (message ?? "Null"));
 
         /// <summary>Counted in EngineLoop.ErrorCount.</summary>
         public static void LogError(object message)

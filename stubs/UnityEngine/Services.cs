@@ -19,7 +19,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface IUserProfile
     {
-        string userName { get; }
         string id { get; }
     }
 
@@ -49,7 +48,6 @@ namespace UnityEngine.SocialPlatforms
     {
         sealed class User : ILocalUser
         {
-            public string userName => "LocalPlayer";
             public string id => "local";
             public bool authenticated { get; private set; }
             public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
