@@ -89,6 +89,9 @@ public static class GameScene
         var mars = Planet(root, "Mars", Vector3.zero, PlanetType.Mars, "화성", CharacterType.Hara);
         var earth = Planet(root, "Earth", new Vector3(0f, 0f, 150f), PlanetType.Earth, "지구", CharacterType.Eri);
         earth._IsArena = true;
+        // The arena holds more fighters: with the main player counted, four AI heroes, which
+        // TeamDeathMatch splits between the two sides.
+        earth._NormalCapacityCountPlayer = 5;
         mars._NextPlanet = earth;
         var gate = Kit.Make("Gate", mars.gameObject, new Vector3(0f, 1f, 0f));
         mars._NextGate = gate.AddComponent<UnitPlanetGate>();
