@@ -18,16 +18,29 @@ public static class Game
         public GameObject Object;
         public AnimatedButton Button;
         public Action Press;
-        // A full-screen panel that, while shown, takes every touch (the title's loading cover).
-        public GameObject Cover;
 
-        public bool CanPress => Object != null && Object.activeInHierarchy && (Button == null || Button.enabled) && (Cover == null || !Cover.activeInHierarchy);
+        public bool CanPress => Object != null && Object.activeInHierarchy && (Button == null || Button.enabled) && !Modals.Exists(Covers);
+
+        // A shown window takes every touch outside itself, as its full-screen backdrop does in Unity.
+        bool Covers(GameObject modal)
+        {
+            if (modal == null || !modal.activeInHierarchy)
+                return false;
+            for (Transform t = Object.transform; t != null; t = t.parent)
+                if (t == modal.transform)
+                    return false;
+            return true;
+        }
     }
 
     public const string Stick = "WASDJoystick";
 
     /// <summary>The loaded scene's controls by name; each scene builder refills it.</summary>
     public static readonly Dictionary<string, Control> Controls = new Dictionary<string, Control>();
+
+    /// <summary>The loaded scene's windows and covers; while one is shown, only controls inside it
+    /// can be pressed.</summary>
+    public static readonly List<GameObject> Modals = new List<GameObject>();
 
     static bool _QuitCommand;
 
@@ -42,6 +55,7 @@ public static class Game
         UltimateJoystick.Release(Stick);
         _QuitCommand = false;
         Controls.Clear();
+        Modals.Clear();
         EngineLoop.RegisterScene(0, TitleScene.Build);
         EngineLoop.RegisterScene(1, GameScene.Build);
         SceneManager.LoadScene(0);

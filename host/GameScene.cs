@@ -16,6 +16,7 @@ public static class GameScene
     public static void Build()
     {
         Game.Controls.Clear();
+        Game.Modals.Clear();
 
         var root = Kit.Make("GameManager");
         var gm = root.AddComponent<GameManager>();
@@ -79,8 +80,11 @@ public static class GameScene
         ow.SetActive(false);
         gm._UIGameOverWindow = gameOver;
 
-        Kit.Button(ui, "Status", Kit.StatusWindow(ui, false).CallUIStatusWindow);
-        Kit.Button(ui, "Option", Kit.OptionWindow(ui).CallUIWindow);
+        var status = Kit.StatusWindow(ui, false);
+        var option = Kit.OptionWindow(ui);
+        Kit.Button(ui, "Status", status.CallUIStatusWindow);
+        Kit.Button(ui, "Option", option.CallUIWindow);
+        Game.Modals.AddRange(new[] { lw, ow, status.gameObject, option.gameObject });
 
         gm._MagicObjectRoot = Kit.Make("MagicObjectRoot", root);
 

@@ -8,6 +8,7 @@ public static class TitleScene
     public static void Build()
     {
         Game.Controls.Clear();
+        Game.Modals.Clear();
 
         // DataManager with the music player. Built on every title load; when one already lives on
         // (DontDestroyOnLoad), this copy destroys itself in Awake.
@@ -125,9 +126,8 @@ public static class TitleScene
         tm._OutOfGemText = outOfGem;
         outOfGem.gameObject.SetActive(false);
 
-        // The loading cover lies over the whole title once a drop starts.
-        foreach (Game.Control control in Game.Controls.Values)
-            control.Cover = tm._MassCover;
+        // The windows, and the loading cover that lies over the whole title once a drop starts.
+        Game.Modals.AddRange(new[] { tm._MassCover, buy.gameObject, status.gameObject, freeGem.gameObject, tm._UIOptionWindow.gameObject, review.gameObject });
     }
 
     static GameObject Spinning(string name, GameObject parent, Vector3 at)
