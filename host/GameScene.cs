@@ -110,7 +110,7 @@ public static class GameScene
         for (int i = 0; i < 20; i++)
         {
             var o = Kit.Make("Gem" + i, gm._SleepingGemObjectRoot);
-            o.AddComponent<Rigidbody>().drag = 5f;   // stands in for ground friction
+            o.AddComponent<Rigidbody>();
             var pickup = o.AddComponent<SphereCollider>();
             pickup.isTrigger = true;
             pickup.radius = 0.6f;

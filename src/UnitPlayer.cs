@@ -401,13 +401,7 @@ public class UnitPlayer : MonoBehaviour
 
     void OnCollisionStay(Collision collision)
     {
-        if (collision.gameObject.CompareTag("Planet"))
-        {
-            // The planet turns under a falling unit, so the fall ends in a sideways slide that only
-            // the drag slows (the physics has no friction): a unit stops where it first lands.
-            if (_IsFirstLanding) _RigidBody.velocity = Vector3.zero;
-            _IsFirstLanding = false;
-        }
+        if (collision.gameObject.CompareTag("Planet")) _IsFirstLanding = false;
         else if (collision.gameObject.CompareTag("rock")) _IsContactedWithRock = true;
     }
 

@@ -200,8 +200,19 @@ namespace UnityEngine
                 if (da) a.body.transform.position -= n * share;
                 if (db) b.body.transform.position += n * share;
             }
-            if (da && Vector3.Dot(a.body._velocity, n) > 0) a.body._velocity -= n * Vector3.Dot(a.body._velocity, n);
-            if (db && Vector3.Dot(b.body._velocity, -n) > 0) b.body._velocity += n * Vector3.Dot(b.body._velocity, -n);
+            if (da) Stop(a.body, n);
+            if (db) Stop(b.body, -n);
+        }
+
+        // Cuts the velocity into the other side and, as friction (Unity's default 0.6), slows the
+        // sliding part by 0.6 of the cut.
+        static void Stop(Rigidbody body, Vector3 n)
+        {
+            float into = Vector3.Dot(body._velocity, n);
+            if (into <= 0) return;
+            Vector3 slide = body._velocity - n * into;
+            float m = slide.magnitude, cut = Math.Min(m, 0.6f * into);
+            body._velocity = m > 1e-6f ? slide * ((m - cut) / m) : Vector3.zero;
         }
 
         // Each collider's object hears about the other, and so does its body's object when that is another one.
