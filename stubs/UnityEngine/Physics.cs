@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics, plain: Rigidbody (forces, drag, torque, no gravity), Box/Capsule/
 // Sphere colliders taken as world-space spheres, trigger enter/stay/exit and collision stay/exit
-// messages, and push-out of overlapping solid colliders.
+// messages, and push-out of overlapping solid colliders with contact friction.
 using System;
 using System.Collections.Generic;
 
