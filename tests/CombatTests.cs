@@ -365,6 +365,27 @@ public class CombatTests
     }
 
     [Fact]
+    public void AUnitKilledInsideTheOpenGateKeepsItsPlanetAndOneThatLeavesItChangesPlanet()
+    {
+        var gm = Quiet();
+        var mars = Planet(gm, PlanetType.Mars);
+        var earth = Planet(gm, PlanetType.Earth);
+        mars.RecieveMSGfromBossDeath();
+        var gate = mars._NextGate.transform.position;
+        var dying = Summon(gm, "Zombie", 5f);
+        var walker = Summon(gm, "Zombie", 5f);
+        dying.transform.position = walker.transform.position = gate;
+        EngineLoop.Step();
+        EngineLoop.Step();
+
+        Kill(dying, null);
+        Play.Do("wait 3");
+        Assert.Same(mars, dying._MotherPlanet);
+        Assert.Same(earth, walker._MotherPlanet);
+        Assert.Equal(0, EngineLoop.ErrorCount);
+    }
+
+    [Fact]
     public void J16_GemsDropFallToThePlanetAndAreCollectedTwiceOverWithTheCollector()
     {
         var gm = Quiet();

@@ -20,6 +20,7 @@ static class TestWorld
     public static DataManager NewDataManager(string dataPath = null)
     {
         EngineLoop.Reset();
+        Random.InitState(1);
         Application.dataPath = dataPath ?? NewDataPath();
         var go = new GameObject("DataManager");
         var dataManager = go.AddComponent<DataManager>();

@@ -1,5 +1,5 @@
 // Stand-in for Unity's math types: Vector3, Quaternion (Euler in Unity's Z-X-Y order, LookRotation,
-// FromToRotation, Lerp, Slerp), Mathf, Random (seedable, deterministic) and Color.
+// FromToRotation, Lerp, Slerp), Mathf, Random (seeded anew at each start, as Unity's is; InitState reseeds it) and Color.
 using System;
 using System.Globalization;
 
@@ -199,10 +199,11 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }
 
-    /// <summary>Seeded System.Random, so runs repeat; InitState reseeds it.</summary>
+    /// <summary>System.Random seeded from the clock once per process, as Unity seeds its Random at
+    /// each start; InitState reseeds it (tests do, so their draws repeat).</summary>
     public static class Random
     {
-        static System.Random s_Random = new System.Random(0);
+        static System.Random s_Random = new System.Random((int)DateTime.Now.Ticks);
 
         public static void InitState(int seed) => s_Random = new System.Random(seed);
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics, plain: Rigidbody (forces, drag, torque, no gravity), Box/Capsule/
 // Sphere colliders taken as world-space spheres, trigger enter/stay/exit and collision stay/exit
-// messages, and push-out of overlapping solid colliders with contact friction.
+// messages (none for a contact ended by switching a side off), and push-out of overlapping solid
+// colliders with contact friction.
 using System;
 using System.Collections.Generic;
 
@@ -146,7 +147,7 @@ namespace UnityEngine
 
             var shapes = new List<Shape>();
             foreach (Collider c in EngineLoop.colliders)
-                if (!c._destroyed && c.enabled && c.gameObject.activeInHierarchy)
+                if (On(c))
                     shapes.Add(new Shape { c = c, body = c.Body(), p = c.WorldCenter, r = c.WorldRadius });
             shapes.Sort((s, t) => (s.p.x - s.r).CompareTo(t.p.x - t.r));
 
@@ -178,10 +179,13 @@ namespace UnityEngine
                 if (k.trigger) Notify(k, before.ContainsKey(Key(k.a.c, k.b.c)) ? Msg.OnTriggerStay : Msg.OnTriggerEnter);
                 else Notify(k, Msg.OnCollisionStay);
             }
+            // As in Unity, a contact that ends because a side was disabled, deactivated or destroyed sends no exit.
             foreach (KeyValuePair<long, Contact> old in before)
-                if (!now.ContainsKey(old.Key))
+                if (!now.ContainsKey(old.Key) && On(old.Value.a.c) && On(old.Value.b.c))
                     Notify(old.Value, old.Value.trigger ? Msg.OnTriggerExit : Msg.OnCollisionExit);
         }
+
+        static bool On(Collider c) => !c._destroyed && c.enabled && c.gameObject.activeInHierarchy;
 
         static long Key(Collider a, Collider b) =>
             a._id < b._id ? ((long)a._id << 32) | (uint)b._id : ((long)b._id << 32) | (uint)a._id;
