@@ -4,7 +4,7 @@ public enum CharacterType { Ken, Faye, Reiji, Ami, Tsuyu, Fumiko, Masa, Sensei, 
 
 public enum GemType { Heart, Tear, Pyramid, Star, Diamond }
 
-public enum GameMode { Stage, BattleRoyale, TeamDeathMatch, Adventure }
+public enum GameMode { Stage, BattleRoyale, TeamDeathMatch }
 
 public enum TeamType { Player, Zombie }
 

@@ -44,14 +44,14 @@ public class UIUnitPlayerInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Colors the name and health bar. In Adventure mode the checks run in this order: zombie team,
+    /// Colors the name and health bar. In Stage mode the checks run in this order: zombie team,
     /// boss, friendly attack, _ChaoCount, then the default green. The first match wins.
     /// </summary>
     public void SetNameInfo()
     {
         _NameText.text = _UnitPlayer._Name;
 
-        if (_GameManager._DataManager._CurrGameMode == GameMode.Adventure)
+        if (_GameManager._DataManager._CurrGameMode == GameMode.Stage)
         {
             if (_UnitPlayer._CurrTeamType == TeamType.Zombie)
             {

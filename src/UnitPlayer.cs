@@ -153,6 +153,11 @@ public class UnitPlayer : MonoBehaviour
         _IsStealth = false;
         _TargetEnemyPlayer = null;
         _IsFirstLanding = true;
+        // Zombies and the boss are the player's enemies in team deathmatch too.
+        if (IsZombie(this))
+        {
+            _IsEnemyTeam = true;
+        }
         _CurrActionState = ActionState.WAITING;
         SetAnim(0);
 
@@ -326,6 +331,7 @@ public class UnitPlayer : MonoBehaviour
         {
             _ChaosDecayTime = 0;
             _ChaoCount--;
+            RefreshNameInfo();
         }
 
         if (!_IsPlayer) ThinkAI(_dt);
@@ -682,8 +688,19 @@ public class UnitPlayer : MonoBehaviour
         _MeeleeWeapon._CanDamage = true;
     }
 
+    // After its first frames the sword comes down to the hand's height, as Swing does, so it
+    // flies at the height of the units ahead.
     IEnumerator SwordFrontingIEnum()
     {
+        for (int i = 0; i < 3; i++)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        if (_MeeleeWeapon._IsFlying && _MeeleeWeapon._IsFronting)
+        {
+            Vector3 _Lift = _WeaponParent.TransformPoint(_WeaponLocalPos + Vector3.up * 2f) - _WeaponParent.TransformPoint(_WeaponLocalPos);
+            _MeeleeWeapon.transform.position -= _Lift;
+        }
         yield return new WaitForSeconds(1.2f);
         // Ends the flight ahead; with _CanDamage on and no shooting the sword heads home.
         if (_MeeleeWeapon._IsFlying && _MeeleeWeapon._IsFronting)
@@ -974,6 +991,8 @@ public class UnitPlayer : MonoBehaviour
             _Gems[i]._GemCount = Random.Range(1, 4);
             _Gems[i].transform.SetParent(_MotherPlanet.transform);
             _Gems[i].transform.position = transform.position + transform.up * 1.5f;
+            // A reused gem still holds the landing of its last rest.
+            _Gems[i]._IsContactedWithLand = false;
             _Gems[i].gameObject.SetActive(true);
             _Gems[i].InitGem();
             return;

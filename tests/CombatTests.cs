@@ -206,9 +206,11 @@ public class CombatTests
         var zombie = Summon(gm, "Zombie", 3f);
         ken._DEX = human._DEX = zombie._DEX = 0;
 
+        var label = ken.GetComponentInChildren<UIUnitPlayerInfo>()._NameText;
         ken.DealTargetByMelee(human);
         Assert.True(ken._OnFriendlyAttack);
         Assert.Equal(10, ken._ChaoCount);
+        Assert.Equal(new Color(1, 0, 1, 1), label.color);
         Assert.Same(ken, human._TargetEnemyPlayer);   // the AI turns on whoever hurt it
         human.DealTargetByMelee(ken);                  // a chaotic human is fair game
         ken.DealTargetByMelee(zombie);
@@ -228,6 +230,9 @@ public class CombatTests
         Assert.False(ken._OnFriendlyAttack);
         Assert.InRange(ken._ChaoCount, 4, 6);   // one point a second
         Assert.Equal(hp, ken._CurrHP);          // no refill while infected
+        Assert.Equal(new Color(1, 1 - ken._ChaoCount / 100f, 1 - ken._ChaoCount / 100f, 1), label.color);
+        Play.Do("wait 6");
+        Assert.Equal(Color.green, label.color);   // the tint follows the count
     }
 
     [Fact]
@@ -395,11 +400,18 @@ public class CombatTests
         int Purse() => dm._UserHeart + dm._UserTear + dm._UserPyramid + dm._UserStar + dm._UserDiamond;
         ken._RigidBody.velocity = Vector3.zero;   // the slide the drop left (the planet turned under the fall)
 
+        UnitGem collected = null;
         foreach (int times in new[] { 1, 2 })
         {
             ken._CurrPassiveList[0]._IsOn = times == 2;
+            // The second time the pool holds only the gem collected the first time, so it is reused.
+            var spares = gm._SleepingGemObjectRoot.GetComponentsInChildren<UnitGem>(true).Where(g => collected != null && g != collected).ToList();
+            spares.ForEach(g => g.transform.SetParent(null));
             Kill(Summon(gm, "Zombie", 3f), null);
+            spares.ForEach(g => g.transform.SetParent(gm._SleepingGemObjectRoot.transform));
             var gem = Assert.Single(mars.GetComponentsInChildren<UnitGem>());
+            Assert.True(collected == null || gem == collected);
+            collected = gem;
             Play.Do("wait 1");
             Assert.InRange((gem.transform.position - mars.transform.position).magnitude, 10f, 10.5f);
             int purse = Purse();

@@ -210,24 +210,52 @@ public class GameSceneTests
     }
 
     [Theory]
+    [InlineData("Drop")]
     [InlineData("DropTeamDeathMatch")]
     [InlineData("DropBattleRoyale")]
     public void J20_FloatingTextRisesAndFadesAndLabelsAreColouredByMode(string drop)
     {
         var gm = Play.Game1(CharacterType.Reiji, drop);
         Play.Do("wait 3");
+        // No more drops for a moment, so every label has had its first colouring (0.02 s after a drop).
+        gm._WholePlanetList.ForEach(p => p._NormalCapacityCountPlayer = p._NormalCapacityCountZombie = 0);
+        Play.Do("wait 0.1");
+        bool stage = drop == "Drop";
         bool teams = drop == "DropTeamDeathMatch";
 
+        // Zombies are red in every mode; in Stage the other humans are green, in team deathmatch
+        // the player's side is.
         var labels = Object.FindObjectsOfType<UIUnitPlayerInfo>().Where(l => l._UnitPlayer != gm._MainPlayer).ToList();
-        Assert.NotEmpty(labels);
+        Assert.Contains(labels, l => l._UnitPlayer._CurrTeamType == TeamType.Zombie);
         foreach (var label in labels)
         {
-            Color expected = teams && !label._UnitPlayer._IsEnemyTeam ? Color.green : Color.red;
+            var unit = label._UnitPlayer;
+            bool green = unit._CurrTeamType == TeamType.Player && (stage || (teams && !unit._IsEnemyTeam));
+            Color expected = green ? Color.green : Color.red;
             Assert.Equal(expected, label._NameText.color);
             Assert.Equal(expected, label._HPBar.GetComponent<Image>().color);
             Assert.Equal("Lv." + label._UnitPlayer._CurrLevel + " " + label._UnitPlayer._Name, label._NameText.text);
         }
         Assert.False(gm._MainPlayer.GetComponentInChildren<UIUnitPlayerInfo>()._HPBarTotal.activeSelf);
+        if (stage)
+        {
+            // Hurting a fellow human turns the attacker's label magenta.
+            var human = labels.First(l => l._UnitPlayer._CurrTeamType == TeamType.Player)._UnitPlayer;
+            human._DEX = 0;
+            gm._MainPlayer.DealTargetByMelee(human);
+            Assert.Equal(new Color(1, 0, 1, 1), gm._MainPlayer.GetComponentInChildren<UIUnitPlayerInfo>()._NameText.color);
+        }
+        if (teams)
+        {
+            // With the boss on the enemy side, the arena's next drops bring an ally.
+            var earth = gm._MainPlayer._MotherPlanet;
+            earth._NormalCapacityCountPlayer = 5;
+            earth.SummonBoss();
+            foreach (var unit in earth.GetComponentsInChildren<UnitPlayer>().Where(u => !u._IsPlayer && !u._IsBoss && u._CurrTeamType == TeamType.Player))
+                unit.GotDMG(null, false, 9999999);
+            Play.Do("wait 15");
+            Assert.Contains(earth.GetComponentsInChildren<UnitPlayer>(), u => !u._IsPlayer && !u._IsDeath && u._CurrTeamType == TeamType.Player && !u._IsEnemyTeam);
+        }
 
         Assert.Contains("Reiji.Float(Clone): 가속 (7초)", Play.Do("tap BTN2", "wait 0.1", "screen"));
         var text = gm._MainPlayer._UITextRoot.TextBoxes.Single(t => t.gameObject.activeSelf);

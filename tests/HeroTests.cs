@@ -193,7 +193,7 @@ public class HeroTests
                 Assert.True(sword._IsFlying && sword.transform.parent == me._GameManager._MagicObjectRoot.transform);
                 Press(me, "BTN4");                        // and back to the hand
                 Assert.True(!sword._IsFlying && sword.transform.parent == me.transform);
-                Press(me, "BTN3");
+                Assert.True(Hits(me, "BTN3", zombie, 0.6f));   // on its way out, ahead
                 Assert.True(sword._IsFlying && sword._IsFronting);
                 Play.Do("wait 5");                        // it comes home by itself
                 Assert.True(!sword._IsFlying && sword.transform.parent == me.transform);
