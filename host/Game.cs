@@ -131,13 +131,34 @@ public static class Game
         EngineLoop.Step();
     }
 
+    /// <summary>Every active Text as "name: text", with its colour as #RRGGBBAA when it is not
+    /// opaque white, then the bars the scripts scale as "name: NN%" of their full width.</summary>
     static void Screen()
     {
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
         {
             if (text.gameObject.activeInHierarchy)
-                Console.WriteLine(text.gameObject.name + ": " + (text.text ?? string.Empty).Replace("\n", " "));
+            {
+                Color c = text.color;
+                string colour = c.r == 1f && c.g == 1f && c.b == 1f && c.a == 1f ? string.Empty : " #" + Hex(c.r) + Hex(c.g) + Hex(c.b) + Hex(c.a);
+                Console.WriteLine(text.gameObject.name + ": " + (text.text ?? string.Empty).Replace("\n", " ") + colour);
+            }
         }
+        var bars = new List<GameObject>();
+        foreach (TheController controller in UnityEngine.Object.FindObjectsOfType<TheController>())
+            bars.AddRange(new[] { controller._HPBar, controller._MPBar });
+        foreach (UIUnitPlayerInfo info in UnityEngine.Object.FindObjectsOfType<UIUnitPlayerInfo>())
+            bars.Add(info._HPBar);
+        foreach (GameObject bar in bars)
+        {
+            if (bar != null && bar.activeInHierarchy)
+                Console.WriteLine(bar.name + ": " + Math.Round(bar.transform.localScale.x * 100f) + "%");
+        }
+    }
+
+    static string Hex(float channel)
+    {
+        return ((int)Math.Round(Mathf.Clamp01(channel) * 255f)).ToString("X2");
     }
 
     static void Help()

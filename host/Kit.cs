@@ -26,10 +26,12 @@ static class Kit
         return go;
     }
 
+    /// <summary>A text in the white the scenes' UI uses (Unity's default is dark grey).</summary>
     public static Text Label(GameObject parent, string name, string text = "")
     {
         var label = Make(name, parent).AddComponent<Text>();
         label.text = text;
+        label.color = Color.white;
         return label;
     }
 

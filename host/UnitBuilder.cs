@@ -1,5 +1,5 @@
-// One unit as the game scene holds it (contract "A unit's hierarchy"): body, sounds, weapon,
-// balancer, magic pool, floating texts and the name label. UnitPlayer.Awake finds its parts here.
+// Builds one unit as a Unity scene would hold it: body, sounds, weapon, balancer, magic pool,
+// floating texts and the name label with its HP bar. UnitPlayer.Awake finds its parts here.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,7 +55,7 @@ public static class UnitBuilder
         var label = Kit.Make("UIUnitPlayerInfo", root, new Vector3(0f, 2.2f, 0f));
         var info = label.AddComponent<UIUnitPlayerInfo>();
         info._HPBarTotal = Kit.Make("HPBarTotal", label);
-        info._HPBar = Kit.Make("HPBar", info._HPBarTotal);
+        info._HPBar = Kit.Make(name + ".HPBar", info._HPBarTotal);
         info._HPBar.AddComponent<Image>();
         info._NameText = Kit.Label(label, name + ".Name");
 

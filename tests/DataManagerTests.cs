@@ -1,56 +1,8 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class DataManagerTests
 {
-    [Fact]
-    public void SaveThenLoadBringsBackPurseSettingsAndHeroProgress()
-    {
-        var dm = TestWorld.NewDataManager();
-        dm._UserHeart = 321;
-        dm._UserDiamond = 7;
-        dm._PlayCount = 12;
-        dm._AlreadyReview = true;
-        dm._BGMManager._MusicOn = false;
-        dm._CharacterInfoList[1]._IsLocked = false;
-        dm._CharacterInfoList[1]._STRGem = 3;
-        dm._CharacterInfoList[1]._CurrPassiveList[0]._IsOn = true;
-        dm.SavePlayerData();
-
-        string file = UtilManager.Instance.pathForDocumentsFile("PlayerData");
-        Assert.True(File.Exists(file));
-        Assert.Contains("리퍼 파예", File.ReadAllText(file));
-
-        var loaded = TestWorld.NewDataManager(Application.dataPath);
-        loaded.LoadPlayerData();
-
-        Assert.Equal(321, loaded._UserHeart);
-        Assert.Equal(7, loaded._UserDiamond);
-        Assert.Equal(12, loaded._PlayCount);
-        Assert.True(loaded._AlreadyReview);
-        Assert.False(loaded._BGMManager._MusicOn);
-        Assert.False(loaded._CharacterInfoList[1]._IsLocked);
-        Assert.Equal(3, loaded._CharacterInfoList[1]._STRGem);
-        Assert.Equal(GemType.Heart, loaded._CharacterInfoList[1]._GemType);
-        Assert.True(loaded._CharacterInfoList[1]._CurrPassiveList[0]._IsOn);
-        Assert.Equal(TypeLvUpComponent.PASSIVE_COLLECTER, loaded._CharacterInfoList[1]._CurrPassiveList[0]._TypeLvUpComponent);
-        Assert.Equal(14, loaded._BackUpCharacterInfoList.Count);
-    }
-
-    [Fact]
-    public void LoadWithoutSaveFileKeepsTheDefaults()
-    {
-        var dm = TestWorld.NewDataManager();
-
-        dm.LoadPlayerData();
-
-        Assert.Equal(0, dm._UserHeart);
-        Assert.Equal(14, dm._CharacterInfoList.Count);
-        Assert.True(dm._CharacterInfoList[1]._IsLocked);
-        Assert.Equal(0, EngineLoop.ErrorCount);
-    }
-
     [Fact]
     public void ExpTableRunsTwentyPercentGrowthThenFivePercent()
     {

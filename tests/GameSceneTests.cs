@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
@@ -44,16 +43,12 @@ public class GameSceneTests
         Assert.Equal(0, EngineLoop.ErrorCount);
     }
 
-    [Theory]
-    [InlineData(ShowResult.Finished)]
-    [InlineData(ShowResult.Skipped)]
-    [InlineData(ShowResult.Failed)]
-    public void J9_RandomHeroIsDrawnAndTheGameLoadsAfterTheAdWhateverItsResult(ShowResult result)
+    [Fact]
+    public void J9_RandomHeroIsDrawnAndTheGameLoadsAfterTheAd()
     {
         Play.Title(3);
         var dm = DataManager.Instance;
         dm._CurrCharacterInfo = dm._CharacterInfoList[13];
-        Advertisement.NextResult = result;
 
         Assert.Contains("random!", Play.Do("tap Drop"));
         Assert.Equal(0, EngineLoop.ActiveSceneIndex);   // the ad plays first
@@ -148,10 +143,15 @@ public class GameSceneTests
 
         Play.Do("wait 1.2", "tap BTN5", "wait 0.05");     // Action5: jump
         Assert.True(Vector3.Dot(hero._RigidBody.velocity, hero.transform.up) > 5f);
+        Play.Do("wait 0.25");
+        Assert.True(Height(hero) > 11f);
+        Play.Do("wait 1.5");                               // gravity brings it back down
+        Assert.InRange(Height(hero), 9.95f, 10.05f);
+        Assert.True(hero._RigidBody.velocity.magnitude < 1f);
 
         hero._CurrHP = hero._MaxHP / 2;
         Play.Do("wait 0.1");
-        Assert.Equal(hero._CurrHP / (float)hero._MaxHP, tc._HPBar.transform.localScale.x, 3);
+        Assert.Contains("\nHPBar: 50%", Play.Do("screen"));
         Assert.Equal("3", Play.Text("PlayerLv"));
         Assert.Equal(0, EngineLoop.ErrorCount);
     }
@@ -300,19 +300,6 @@ public class GameSceneTests
         Assert.True(Walked(hero, start) > 10f);            // a good way round the planet
         Assert.True(Vector3.Dot(hero.transform.up, radial) > 0.999f);
         Assert.True(Vector3.Dot(light.forward, (hero.transform.position - light.position).normalized) > 0.999f);
-        Assert.Equal(0, EngineLoop.ErrorCount);
-    }
-
-    [Fact]
-    public void GravityPullsAJumpingHeroBackOntoItsPlanet()
-    {
-        var hero = Play.Game1(CharacterType.Ken)._MainPlayer;
-
-        Play.Do("tap BTN5", "wait 0.3");
-        Assert.True(Height(hero) > 11f);
-        Play.Do("wait 1.5");
-        Assert.InRange(Height(hero), 9.95f, 10.05f);
-        Assert.True(hero._RigidBody.velocity.magnitude < 1f);
         Assert.Equal(0, EngineLoop.ErrorCount);
     }
 

@@ -92,7 +92,7 @@ public class HeroTests
             for (float t = 0; t < seconds && target._CurrHP >= hp; t += 0.05f, miss |= !Misses(target).IsSubsetOf(missed))
                 Play.Do("wait 0.05");
             if (target._CurrHP < hp)
-                return Regex.IsMatch(Play.Do("screen"), Regex.Escape(target.name) + @"\.Float\(Clone\): \d+!?\r?$", RegexOptions.Multiline);
+                return Regex.IsMatch(Play.Do("screen"), Regex.Escape(target.name) + @"\.Float\(Clone\): \d+!?( #[0-9A-F]{8})?\r?$", RegexOptions.Multiline);
             if (!miss) return false;
         }
         return false;

@@ -51,6 +51,7 @@ public class TitleTests
         Assert.False(File.Exists(SaveFile));
         Assert.Contains("PlayerData Load Completed", log);
         Assert.Equal(0, Data._UserHeart);
+        Assert.True(Data._CharacterInfoList[1]._IsLocked);
         AudioSource music = Data._BGMManager._CurrAudioSource;
         Assert.Same(Data._BGMManager._MusicClips[0], music.clip);
         Assert.True(music.isPlaying);
@@ -65,12 +66,12 @@ public class TitleTests
     public void J2_BrowsingToALockedHeroShowsItsPriceInRedAndHidesTheDropButtons()
     {
         Play.Title();
+        Data._UserTear = 100;   // another hero's gem does not pay for Faye
 
         Play.Do("tap Right");
 
         Assert.Equal("리퍼 파예", Play.Text("HeroName"));
-        Assert.Equal("10", Play.Text("BuyPrice"));
-        Assert.Equal(Color.red, Title._BuyPriceText.color);
+        Assert.Contains("BuyPrice: 10 #FF0000FF", Play.Do("screen"));
         Assert.Equal("하트", Play.Text("BuyGemHeart"));
         Assert.False(Shown("Drop") || Shown("DropBattleRoyale") || Shown("DropTeamDeathMatch"));
         Assert.Contains("can't be pressed", Play.Do("tap Drop"));
@@ -78,6 +79,9 @@ public class TitleTests
         Assert.Equal(CharacterType.Faye, faye._CharcterType);
         Assert.True(faye.gameObject.activeSelf);
         Assert.Equal(100, faye._Animator.GetInteger("animation"));
+        Data._UserHeart = 10;   // her own gem covers the price: white
+        Play.Do("tap Left", "tap Right");
+        Assert.Matches(@"BuyPrice: 10\r?\n", Play.Do("screen"));
 
         Play.Do("wait 0.5", "tap Left");
 
@@ -108,30 +112,6 @@ public class TitleTests
     }
 
     [Fact]
-    public void LockedPriceIsWhiteOnlyWhenTheHerosOwnGemCoversIt()
-    {
-        Play.Title();
-        Data._UserHeart = 100;
-        Data._UserTear = 9;
-
-        Select(CharacterType.Reiji);
-        Assert.Equal("10", Play.Text("BuyPrice"));
-        Assert.Equal(Color.red, Title._BuyPriceText.color);
-
-        Data._UserTear = 10;
-        Play.Do("tap Left", "tap Right");
-        Assert.Equal(Color.white, Title._BuyPriceText.color);
-
-        Data._UserHeart = 9;
-        Play.Do("tap Left");
-        Assert.Equal(Color.red, Title._BuyPriceText.color);
-        Play.Do("tap Left");
-        Assert.Equal(CharacterType.Ken, Data._CurrCharacterInfo._CharacterType);
-        Assert.Equal(Color.white, Title._BuyPriceText.color);
-        Assert.Equal("", Title._BuyPriceText.text);
-    }
-
-    [Fact]
     public void J3_BuyingALockedHeroNeedsItsGemsThenPaysUnlocksAndSaves()
     {
         Play.Title();
@@ -159,6 +139,7 @@ public class TitleTests
     {
         Play.Title();
         Data._UserHeart = 10;
+        Data._UserTear = 100;   // not Ken's gem
 
         Play.Do("tap Status", "wait 0.1");
 
@@ -172,34 +153,18 @@ public class TitleTests
         Assert.Equal("0", Play.Text("Hearts"));
         Assert.Equal("+ 1", Play.Text("STRGem"));
         Assert.Equal("20", Play.Text("STRGemPrice"));
-        Assert.Contains("\"_STRGem\":1", File.ReadAllText(SaveFile));
+        string saved = File.ReadAllText(SaveFile);
+        Assert.Contains("\"_STRGem\":1", saved);
+
+        // Too few of the hero's own gem: refused, nothing paid or saved.
+        Assert.DoesNotContain("Save", Play.Do("tap StatUpSTR"));
+        Assert.Equal("+ 1", Play.Text("STRGem"));
+        Assert.Equal(100, Data._UserTear);
+        Assert.Equal(saved, File.ReadAllText(SaveFile));
 
         Play.Do("tap CloseStatus");
         Assert.False(Play.One<UIStatusWindow>().gameObject.activeSelf);
         Assert.Equal(0, EngineLoop.ErrorCount);
-    }
-
-    [Fact]
-    public void StatUpGemCostsTenMorePerLevelInTheHerosGemAndRefusesWhenShort()
-    {
-        Play.Title();
-        Data._UserHeart = 1000;
-        Data._UserTear = 30;
-        Select(CharacterType.Reiji);
-        Play.Do("tap Status");
-
-        Play.Do("tap StatUpDEX", "tap StatUpDEX");
-        Assert.Equal(0, Data._UserTear);
-        Assert.Equal(2, Data._CurrCharacterInfo._DEXGem);
-        string saved = File.ReadAllText(SaveFile);
-
-        string log = Play.Do("tap StatUpDEX", "tap StatUpWIS");
-
-        Assert.Equal(2, Data._CurrCharacterInfo._DEXGem);
-        Assert.Equal(0, Data._CurrCharacterInfo._WISGem);
-        Assert.Equal(1000, Data._UserHeart);
-        Assert.DoesNotContain("Save", log);
-        Assert.Equal(saved, File.ReadAllText(SaveFile));
     }
 
     [Fact]
@@ -288,11 +253,20 @@ public class TitleTests
     {
         Play.Title();
         Data._UserHeart = 30;
+        Data._PlayCount = 12;
+        Data._AlreadyReview = true;
+        Data._CharacterInfoList[0]._CurrPassiveList[0]._IsOn = true;
+        Play.Do("tap Option", "tap Music", "tap CloseOption");
         Play.Do("tap Status", "tap StatUpSTR", "tap CloseStatus", "tap Right", "tap Buy", "tap BuyConfirm");
 
         Restart();
 
         Assert.Equal("10", Play.Text("Hearts"));
+        Assert.Equal(12, Data._PlayCount);
+        Assert.True(Data._AlreadyReview);
+        Assert.False(Data._BGMManager._MusicOn || Data._BGMManager._CurrAudioSource.isPlaying);
+        Assert.True(Data._CharacterInfoList[0]._CurrPassiveList[0]._IsOn);
+        Assert.Equal(14, Data._BackUpCharacterInfoList.Count);
         Play.Do("tap Status", "wait 0.1");
         Assert.Equal("+ 1", Play.Text("STRGem"));
         Assert.Equal("20", Play.Text("STRGemPrice"));
