@@ -18,7 +18,9 @@ public class BGMManager : MonoBehaviour
     public void MusicStart(int _Num)
     {
         if (!_MusicOn)
+        {
             return;
+        }
 
         _CurrAudioSource.clip = _MusicClips[_Num];
         _CurrAudioSource.Play();
@@ -27,7 +29,9 @@ public class BGMManager : MonoBehaviour
     public void SoundPlay(int _Num)
     {
         if (!_SoundOn)
+        {
             return;
+        }
 
         _CurrAudioSource.PlayOneShot(_SoundClips[_Num]);
     }

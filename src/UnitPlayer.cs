@@ -83,8 +83,14 @@ public class UnitPlayer : MonoBehaviour
     private Vector3 _HeadingInParent;
     private Vector3 _Heading
     {
-        get { return transform.parent != null ? transform.parent.rotation * _HeadingInParent : _HeadingInParent; }
-        set { _HeadingInParent = transform.parent != null ? Quaternion.Inverse(transform.parent.rotation) * value : value; }
+        get
+        {
+            return transform.parent != null ? transform.parent.rotation * _HeadingInParent : _HeadingInParent;
+        }
+        set
+        {
+            _HeadingInParent = transform.parent != null ? Quaternion.Inverse(transform.parent.rotation) * value : value;
+        }
     }
     private int _DropStunCount;
     private float _WhirlTime;
@@ -106,9 +112,18 @@ public class UnitPlayer : MonoBehaviour
         CapsuleCollider[] _Capsules = GetComponentsInChildren<CapsuleCollider>(true);
         for (int i = 0; i < _Capsules.Length; i++)
         {
-            if (_Capsules[i].gameObject != gameObject) continue;
-            if (_Capsules[i].isTrigger) _CapsuleColliderTrigger = _Capsules[i];
-            else _CapsuleCollider = _Capsules[i];
+            if (_Capsules[i].gameObject != gameObject)
+            {
+                continue;
+            }
+            if (_Capsules[i].isTrigger)
+            {
+                _CapsuleColliderTrigger = _Capsules[i];
+            }
+            else
+            {
+                _CapsuleCollider = _Capsules[i];
+            }
         }
         _UnitSoundManagement = GetComponent<UnitSoundManagement>();
         _UnitTransform = GetComponent<UnitTransform>();
@@ -134,12 +149,24 @@ public class UnitPlayer : MonoBehaviour
     /// </summary>
     public void Start()
     {
-        if (_IsStarted || _GameManager == null) return;
+        if (_IsStarted || _GameManager == null)
+        {
+            return;
+        }
         _IsStarted = true;
-        if (_DataManager == null) _DataManager = DataManager.Instance;
+        if (_DataManager == null)
+        {
+            _DataManager = DataManager.Instance;
+        }
 
-        if (_IsPlayer) LoadMainPlayerInfo();
-        else LoadAIInfo();
+        if (_IsPlayer)
+        {
+            LoadMainPlayerInfo();
+        }
+        else
+        {
+            LoadAIInfo();
+        }
 
         DecideUnitPlayerSecondStats();
         _CurrHP = _MaxHP;
@@ -169,7 +196,10 @@ public class UnitPlayer : MonoBehaviour
         _Heading = transform.forward;
         GetSwordForAmi();
 
-        if (!_GameManager._CurrPlayerList.Contains(this)) _GameManager._CurrPlayerList.Add(this);
+        if (!_GameManager._CurrPlayerList.Contains(this))
+        {
+            _GameManager._CurrPlayerList.Add(this);
+        }
 
         if (_IsPlayer)
         {
@@ -190,8 +220,16 @@ public class UnitPlayer : MonoBehaviour
         _Name = _Info._Name;
         _CurrLevel = Mathf.Max(1, _Info._CurrLevel);
         _CurrEXP = _Info._CurrEXP;
-        _STR = _Info._STR; _CON = _Info._CON; _DEX = _Info._DEX; _INT = _Info._INT; _WIS = _Info._WIS;
-        _STRGem = _Info._STRGem; _CONGem = _Info._CONGem; _DEXGem = _Info._DEXGem; _INTGem = _Info._INTGem; _WISGem = _Info._WISGem;
+        _STR = _Info._STR;
+        _CON = _Info._CON;
+        _DEX = _Info._DEX;
+        _INT = _Info._INT;
+        _WIS = _Info._WIS;
+        _STRGem = _Info._STRGem;
+        _CONGem = _Info._CONGem;
+        _DEXGem = _Info._DEXGem;
+        _INTGem = _Info._INTGem;
+        _WISGem = _Info._WISGem;
 
         // Own copies, so the level-up window edits this unit's list; WriteCharacterInfoList copies it back.
         _CurrPassiveList = new List<UnitPassive>();
@@ -211,24 +249,47 @@ public class UnitPlayer : MonoBehaviour
         CharacterInfo _Info = _DataManager.GetCharInfoList(_CharacterType);
         if (_Info != null)
         {
-            _STR = _Info._STR; _CON = _Info._CON; _DEX = _Info._DEX; _INT = _Info._INT; _WIS = _Info._WIS;
+            _STR = _Info._STR;
+            _CON = _Info._CON;
+            _DEX = _Info._DEX;
+            _INT = _Info._INT;
+            _WIS = _Info._WIS;
         }
-        _STRGem = _CONGem = _DEXGem = _INTGem = _WISGem = 0;
+        _STRGem = 0;
+        _CONGem = 0;
+        _DEXGem = 0;
+        _INTGem = 0;
+        _WISGem = 0;
         _CurrPassiveList = new List<UnitPassive>();
 
-        if (_CurrTeamType == TeamType.Zombie) _Name = "좀비";
-        else if (_IsBoss && _Info != null) _Name = _Info._Name;
-        else _Name = _DataManager.GetAnyName();
+        if (_CurrTeamType == TeamType.Zombie)
+        {
+            _Name = "좀비";
+        }
+        else if (_IsBoss && _Info != null)
+        {
+            _Name = _Info._Name;
+        }
+        else
+        {
+            _Name = _DataManager.GetAnyName();
+        }
 
         _CurrLevel = 1;
         if (_MotherPlanet != null)
         {
             _CurrLevel = Random.Range(_MotherPlanet._MinLevel, _MotherPlanet._MaxLevel + 1);
-            if (_IsBoss) _CurrLevel = _MotherPlanet._MaxLevel + 2;
+            if (_IsBoss)
+            {
+                _CurrLevel = _MotherPlanet._MaxLevel + 2;
+            }
         }
         _CurrLevel = Mathf.Clamp(_CurrLevel, 1, 100);
         // One stat point per level above 1, as the player's level-up window gives.
-        for (int i = 1; i < _CurrLevel; i++) GrowRandomStat();
+        for (int i = 1; i < _CurrLevel; i++)
+        {
+            GrowRandomStat();
+        }
         _CurrEXP = _DataManager._ExpTable[_CurrLevel - 1];
     }
 
@@ -236,11 +297,21 @@ public class UnitPlayer : MonoBehaviour
     {
         switch (Random.Range(0, 5))
         {
-            case 0: _STR++; break;
-            case 1: _CON++; break;
-            case 2: _DEX++; break;
-            case 3: _INT++; break;
-            default: _WIS++; break;
+            case 0:
+                _STR++;
+                break;
+            case 1:
+                _CON++;
+                break;
+            case 2:
+                _DEX++;
+                break;
+            case 3:
+                _INT++;
+                break;
+            default:
+                _WIS++;
+                break;
         }
     }
 
@@ -270,7 +341,8 @@ public class UnitPlayer : MonoBehaviour
         if (_CurrTeamType == TeamType.Zombie)
         {
             _MaxHP /= 2;
-            _BasicCoolTime = _ATKCoolTime = _ATKCoolTime * 2f;
+            _ATKCoolTime = _ATKCoolTime * 2f;
+            _BasicCoolTime = _ATKCoolTime;
         }
 
         _CurrHP = Mathf.Min(_CurrHP, _MaxHP);
@@ -284,7 +356,10 @@ public class UnitPlayer : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (_GameManager == null || _GameManager._IsGlobalPause || _IsDeath) return;
+        if (_GameManager == null || _GameManager._IsGlobalPause || _IsDeath)
+        {
+            return;
+        }
         float _dt = Time.deltaTime;
 
         if (_MotherPlanet != null)
@@ -297,21 +372,33 @@ public class UnitPlayer : MonoBehaviour
         _CurrCoolTime = Mathf.Min(_ATKCoolTime, _CurrCoolTime + _dt * (IsHasted() ? 2f : 1f));
 
         // HP 1 per second (none while infected), MP 1 + 0.25 x WIS' per second.
-        if (!_Infected && _CurrHP < _MaxHP && (_HPRefillBuf += _dt) >= 1f)
+        if (!_Infected && _CurrHP < _MaxHP)
         {
-            _HPRefillBuf -= 1f;
-            _CurrHP += 1;
+            _HPRefillBuf += _dt;
+            if (_HPRefillBuf >= 1f)
+            {
+                _HPRefillBuf -= 1f;
+                _CurrHP += 1;
+            }
         }
-        if (_CurrMP < _MaxMP && (_MPRefillBuf += _dt * (1f + 0.25f * (_WIS + _WISGem))) >= 1f)
+        if (_CurrMP < _MaxMP)
         {
-            _MPRefillBuf -= 1f;
-            _CurrMP += 1;
+            _MPRefillBuf += _dt * (1f + 0.25f * (_WIS + _WISGem));
+            if (_MPRefillBuf >= 1f)
+            {
+                _MPRefillBuf -= 1f;
+                _CurrMP += 1;
+            }
         }
 
-        if (_IsDropStunned && --_DropStunCount <= 0)
+        if (_IsDropStunned)
         {
-            _IsDropStunned = false;
-            SetAnim(0);
+            _DropStunCount--;
+            if (_DropStunCount <= 0)
+            {
+                _IsDropStunned = false;
+                SetAnim(0);
+            }
         }
         if (_WhirlTime > 0)
         {
@@ -320,33 +407,57 @@ public class UnitPlayer : MonoBehaviour
             transform.Rotate(0, 720f * _dt, 0);
             _Heading = transform.forward;
         }
-        if (_IsStealth && (_StealthTime -= _dt) <= 0) EndStealth();
-        if (_FriendlyAttackTime > 0 && (_FriendlyAttackTime -= _dt) <= 0)
+        if (_IsStealth)
         {
-            _OnFriendlyAttack = false;
-            RefreshNameInfo();
+            _StealthTime -= _dt;
+            if (_StealthTime <= 0)
+            {
+                EndStealth();
+            }
+        }
+        if (_FriendlyAttackTime > 0)
+        {
+            _FriendlyAttackTime -= _dt;
+            if (_FriendlyAttackTime <= 0)
+            {
+                _OnFriendlyAttack = false;
+                RefreshNameInfo();
+            }
         }
         // Chaos fades by one point a second.
-        if (_ChaoCount > 0 && (_ChaosDecayTime += _dt) >= 1f)
+        if (_ChaoCount > 0)
         {
-            _ChaosDecayTime = 0;
-            _ChaoCount--;
-            RefreshNameInfo();
+            _ChaosDecayTime += _dt;
+            if (_ChaosDecayTime >= 1f)
+            {
+                _ChaosDecayTime = 0;
+                _ChaoCount--;
+                RefreshNameInfo();
+            }
         }
 
-        if (!_IsPlayer) ThinkAI(_dt);
+        if (!_IsPlayer)
+        {
+            ThinkAI(_dt);
+        }
     }
 
     void LateUpdate()
     {
-        if (!_IsDeath) KeepHeading();
+        if (!_IsDeath)
+        {
+            KeepHeading();
+        }
     }
 
     // Right after UnitBalancer's reset in the same physics step, so the Update phase (taps,
     // coroutines that cast along the caster's forward) sees the unit's own heading.
     void OnTriggerStay(Collider other)
     {
-        if (!_IsDeath && other.CompareTag("Planet")) KeepHeading();
+        if (!_IsDeath && other.CompareTag("Planet"))
+        {
+            KeepHeading();
+        }
     }
 
     /// <summary>
@@ -366,7 +477,10 @@ public class UnitPlayer : MonoBehaviour
 
     void ThinkAI(float _dt)
     {
-        if (_IsDropStunned || _IsFirstLanding) return;
+        if (_IsDropStunned || _IsFirstLanding)
+        {
+            return;
+        }
 
         _AIThinkTime -= _dt;
         if (_AIThinkTime <= 0)
@@ -392,28 +506,46 @@ public class UnitPlayer : MonoBehaviour
         if (_DistR > AI_MELEE_R)
         {
             MoveAction(0, 1);
-            if (_Hero && _Ready && _DistR < AI_SKILL_R && Random.Range(0, 100) < 5) Action2();
+            if (_Hero && _Ready && _DistR < AI_SKILL_R && Random.Range(0, 100) < 5)
+            {
+                Action2();
+            }
         }
         else
         {
             WaitAction();
             if (_Ready)
             {
-                if (_Hero && Random.Range(0, 100) < 25) Action2();
-                else Action1();
+                if (_Hero && Random.Range(0, 100) < 25)
+                {
+                    Action2();
+                }
+                else
+                {
+                    Action1();
+                }
             }
         }
     }
 
     void OnCollisionStay(Collision collision)
     {
-        if (collision.gameObject.CompareTag("Planet")) _IsFirstLanding = false;
-        else if (collision.gameObject.CompareTag("rock")) _IsContactedWithRock = true;
+        if (collision.gameObject.CompareTag("Planet"))
+        {
+            _IsFirstLanding = false;
+        }
+        else if (collision.gameObject.CompareTag("rock"))
+        {
+            _IsContactedWithRock = true;
+        }
     }
 
     void OnCollisionExit(Collision collision)
     {
-        if (collision.gameObject.CompareTag("rock")) _IsContactedWithRock = false;
+        if (collision.gameObject.CompareTag("rock"))
+        {
+            _IsContactedWithRock = false;
+        }
     }
 
     //==========================================================================
@@ -424,7 +556,10 @@ public class UnitPlayer : MonoBehaviour
     /// </summary>
     public void MoveAction(float x, float y)
     {
-        if (_IsDeath || _IsDropStunned) return;
+        if (_IsDeath || _IsDropStunned)
+        {
+            return;
+        }
         KeepHeading();
         transform.Rotate(0, 180f * x * Time.deltaTime, 0);
         _Heading = transform.forward;
@@ -435,9 +570,15 @@ public class UnitPlayer : MonoBehaviour
 
     public void WaitAction()
     {
-        if (_IsDeath) return;
+        if (_IsDeath)
+        {
+            return;
+        }
         _CurrActionState = ActionState.WAITING;
-        if (!_IsDropStunned) SetAnim(0);
+        if (!_IsDropStunned)
+        {
+            SetAnim(0);
+        }
     }
 
     bool IsHasted()
@@ -453,7 +594,10 @@ public class UnitPlayer : MonoBehaviour
     /// </summary>
     bool ReadyFor(int _MP)
     {
-        if (_IsDeath || _IsDropStunned || _CurrCoolTime < _ATKCoolTime || _CurrMP < _MP) return false;
+        if (_IsDeath || _IsDropStunned || _CurrCoolTime < _ATKCoolTime || _CurrMP < _MP)
+        {
+            return false;
+        }
         KeepHeading();
         return true;
     }
@@ -470,7 +614,10 @@ public class UnitPlayer : MonoBehaviour
     // Action1: weapon swing.
     public void Action1()
     {
-        if (_MeeleeWeapon._IsFlying || !ReadyFor(0)) return;
+        if (_MeeleeWeapon._IsFlying || !ReadyFor(0))
+        {
+            return;
+        }
         // A zombie's bite infects instead of knocking down.
         _ATKStunCount = _CurrTeamType == TeamType.Zombie ? 0 : 30;
         Swing(20);
@@ -481,42 +628,81 @@ public class UnitPlayer : MonoBehaviour
     // target) returns before anything is paid.
     public void Action2()
     {
-        if (_CurrTeamType == TeamType.Zombie || !ReadyFor(MP_SKILL_A)) return;
+        if (_CurrTeamType == TeamType.Zombie || !ReadyFor(MP_SKILL_A))
+        {
+            return;
+        }
         _ATKStunCount = 25;
         UnitMagicPool _Pool = _UnitMagicPool;
         switch (_CharacterType)
         {
             case CharacterType.Ken:
-                if (IdleCount(_Pool._WholeMagicFireMissileList) == 0) return;
+                if (IdleCount(_Pool._WholeMagicFireMissileList) == 0)
+                {
+                    return;
+                }
                 _Pool.CastCallingFireMissile();
                 break;
             case CharacterType.Faye:
-                if (_MotherPlanet == null || IdleCount(_Pool._WholeIceSpikeList) < 3) return;
+                if (_MotherPlanet == null || IdleCount(_Pool._WholeIceSpikeList) < 3)
+                {
+                    return;
+                }
                 _Pool.CastCallingIcePathSpikeFront();
                 break;
-            case CharacterType.Reiji: _Pool.CastHasteOn(); break;
+            case CharacterType.Reiji:
+                _Pool.CastHasteOn();
+                break;
             case CharacterType.Ami:
-                if (_MeeleeWeapon._IsFlying) return;
+                if (_MeeleeWeapon._IsFlying)
+                {
+                    return;
+                }
                 FindTargetEnemyPlayerInSight(60, 400f);
-                if (_TargetEnemyPlayer == null) return;
+                if (_TargetEnemyPlayer == null)
+                {
+                    return;
+                }
                 ThrowSword(true);
                 break;
-            case CharacterType.Tsuyu: _Pool.CastAwayAIceWaveFoward(); break;
-            case CharacterType.Fumiko: _Pool.CastAwayALightningBoltFoward(); break;
-            case CharacterType.Masa: _Pool.CastOnInvisibility(); break;
+            case CharacterType.Tsuyu:
+                _Pool.CastAwayAIceWaveFoward();
+                break;
+            case CharacterType.Fumiko:
+                _Pool.CastAwayALightningBoltFoward();
+                break;
+            case CharacterType.Masa:
+                _Pool.CastOnInvisibility();
+                break;
             case CharacterType.Sensei:
-            case CharacterType.Eri: _Pool.HealOnSelf(10 + 3 * (_INT + _INTGem)); break;
-            case CharacterType.Yuka: Blink(); break;
+            case CharacterType.Eri:
+                _Pool.HealOnSelf(10 + 3 * (_INT + _INTGem));
+                break;
+            case CharacterType.Yuka:
+                Blink();
+                break;
             case CharacterType.Ai:
-                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkStompList) == 0) return;
+                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkStompList) == 0)
+                {
+                    return;
+                }
                 _Pool.DirectSpawnDarkStomp(transform.position, transform.forward);
                 break;
-            case CharacterType.Aki: if (!SpawnHellGates(1 + (_INT + _INTGem) / 6)) return; break;
+            case CharacterType.Aki:
+                if (!SpawnHellGates(1 + (_INT + _INTGem) / 6))
+                {
+                    return;
+                }
+                break;
             case CharacterType.Hara:
-                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkPillarList) == 0) return;
+                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkPillarList) == 0)
+                {
+                    return;
+                }
                 _Pool.DirectSpawnDarkPillar(transform.position, transform.forward);
                 break;
-            default: return;
+            default:
+                return;
         }
         Spend(MP_SKILL_A, 3);
     }
@@ -524,7 +710,10 @@ public class UnitPlayer : MonoBehaviour
     // Action3: skill B, from level 3.
     public void Action3()
     {
-        if (_CurrTeamType == TeamType.Zombie || _CurrLevel < 3 || !ReadyFor(MP_SKILL_B)) return;
+        if (_CurrTeamType == TeamType.Zombie || _CurrLevel < 3 || !ReadyFor(MP_SKILL_B))
+        {
+            return;
+        }
         _ATKStunCount = 25;
         UnitMagicPool _Pool = _UnitMagicPool;
         switch (_CharacterType)
@@ -532,7 +721,10 @@ public class UnitPlayer : MonoBehaviour
             case CharacterType.Ken:
                 // Fires every held missile; each CastAway call lets go of one.
                 int _Held = _Pool._CastedMagicFireMissileList.Count;
-                if (_Held == 0) return;
+                if (_Held == 0)
+                {
+                    return;
+                }
                 for (int i = 0; i < _Held && _Pool._CastedMagicFireMissileList.Count > 0; i++)
                 {
                     _Pool.CastAwayAFireMissileFoward();
@@ -541,23 +733,45 @@ public class UnitPlayer : MonoBehaviour
             case CharacterType.Faye:
             case CharacterType.Reiji:
             case CharacterType.Sensei:
-            case CharacterType.Yuka: Whirl(); break;
+            case CharacterType.Yuka:
+                Whirl();
+                break;
             case CharacterType.Ami:
-                if (_MeeleeWeapon._IsFlying) return;
+                if (_MeeleeWeapon._IsFlying)
+                {
+                    return;
+                }
                 ThrowSword(false);
                 StartCoroutine(SwordFrontingIEnum());
                 break;
-            case CharacterType.Tsuyu: _Pool.CastCallingMultipleIceWaveFoward(); break;
-            case CharacterType.Fumiko: _Pool.CastAwayALightningBoltFowardMassly(); break;
+            case CharacterType.Tsuyu:
+                _Pool.CastCallingMultipleIceWaveFoward();
+                break;
+            case CharacterType.Fumiko:
+                _Pool.CastAwayALightningBoltFowardMassly();
+                break;
             case CharacterType.Masa:
-            case CharacterType.Eri: Blink(); break;
+            case CharacterType.Eri:
+                Blink();
+                break;
             case CharacterType.Ai:
-                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkStompList) < 3) return;
+                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkStompList) < 3)
+                {
+                    return;
+                }
                 _Pool.BarrierSpawnDarkStomp(transform.position, transform.forward);
                 break;
-            case CharacterType.Aki: _Pool.Banishment(); break;
-            case CharacterType.Hara: if (!SpawnHellGates(1)) return; break;
-            default: return;
+            case CharacterType.Aki:
+                _Pool.Banishment();
+                break;
+            case CharacterType.Hara:
+                if (!SpawnHellGates(1))
+                {
+                    return;
+                }
+                break;
+            default:
+                return;
         }
         Spend(MP_SKILL_B, 3);
     }
@@ -565,15 +779,24 @@ public class UnitPlayer : MonoBehaviour
     // Action4: skill C. Calling Ami's sword back is free.
     public void Action4()
     {
-        if (_CurrTeamType == TeamType.Zombie) return;
+        if (_CurrTeamType == TeamType.Zombie)
+        {
+            return;
+        }
         int _MP = _CharacterType == CharacterType.Ami ? 0 : MP_SKILL_C;
-        if (!ReadyFor(_MP)) return;
+        if (!ReadyFor(_MP))
+        {
+            return;
+        }
         _ATKStunCount = 25;
         UnitMagicPool _Pool = _UnitMagicPool;
         switch (_CharacterType)
         {
             case CharacterType.Ken:
-                if (_Pool._CastedMagicFireMissileList.Count == 0) return;
+                if (_Pool._CastedMagicFireMissileList.Count == 0)
+                {
+                    return;
+                }
                 _Pool.CastAwayAFireMissileFoward();
                 break;
             case CharacterType.Faye:
@@ -581,17 +804,44 @@ public class UnitPlayer : MonoBehaviour
             case CharacterType.Masa:
             case CharacterType.Sensei:
             case CharacterType.Yuka:
-            case CharacterType.Aki: Lunge(); break;
-            case CharacterType.Ami: if (!_MeeleeWeapon._IsFlying) return; GetSwordForAmi(); break;
-            case CharacterType.Tsuyu: _Pool.CastDropIceShardDown(); break;
-            case CharacterType.Fumiko: if (_MotherPlanet == null) return; _Pool.CastOnLightningBigBang(); break;
+            case CharacterType.Aki:
+                Lunge();
+                break;
+            case CharacterType.Ami:
+                if (!_MeeleeWeapon._IsFlying)
+                {
+                    return;
+                }
+                GetSwordForAmi();
+                break;
+            case CharacterType.Tsuyu:
+                _Pool.CastDropIceShardDown();
+                break;
+            case CharacterType.Fumiko:
+                if (_MotherPlanet == null)
+                {
+                    return;
+                }
+                _Pool.CastOnLightningBigBang();
+                break;
             case CharacterType.Ai:
-                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkPillarList) == 0) return;
+                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkPillarList) == 0)
+                {
+                    return;
+                }
                 _Pool.DirectSpawnDarkPillar(transform.position, transform.forward);
                 break;
-            case CharacterType.Eri: if (!SpawnHellGates(1)) return; break;
-            case CharacterType.Hara: _Pool.Banishment(); break;
-            default: return;
+            case CharacterType.Eri:
+                if (!SpawnHellGates(1))
+                {
+                    return;
+                }
+                break;
+            case CharacterType.Hara:
+                _Pool.Banishment();
+                break;
+            default:
+                return;
         }
         Spend(_MP, 3);
     }
@@ -599,7 +849,10 @@ public class UnitPlayer : MonoBehaviour
     // Action5: jump.
     public void Action5()
     {
-        if (_CurrTeamType == TeamType.Zombie || !ReadyFor(0)) return;
+        if (_CurrTeamType == TeamType.Zombie || !ReadyFor(0))
+        {
+            return;
+        }
         _RigidBody.AddForce(transform.up * 10f, ForceMode.VelocityChange);
         Spend(0, 4);
     }
@@ -634,8 +887,14 @@ public class UnitPlayer : MonoBehaviour
 
     IEnumerator SwingDownIEnum()
     {
-        for (int i = 0; i < 3; i++) yield return new WaitForEndOfFrame();
-        if (!_MeeleeWeapon._IsFlying) _MeeleeWeapon.transform.localPosition = _WeaponLocalPos;
+        for (int i = 0; i < 3; i++)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        if (!_MeeleeWeapon._IsFlying)
+        {
+            _MeeleeWeapon.transform.localPosition = _WeaponLocalPos;
+        }
     }
 
     // The blink's `transform.forward = ...` also tips the unit off its planet's up; it is stood up
@@ -644,7 +903,10 @@ public class UnitPlayer : MonoBehaviour
     {
         _UnitMagicPool.BlinkToTargetsBack();
         _Heading = transform.forward;
-        if (_MotherPlanet != null) transform.up = transform.position - _MotherPlanet.transform.position;
+        if (_MotherPlanet != null)
+        {
+            transform.up = transform.position - _MotherPlanet.transform.position;
+        }
         KeepHeading();
     }
 
@@ -654,7 +916,10 @@ public class UnitPlayer : MonoBehaviour
     bool SpawnHellGates(int _Count)
     {
         _Count = Mathf.Min(_Count, IdleCount(_UnitMagicPool._WholeMagicHellGateList));
-        if (_MotherPlanet == null || _Count <= 0) return false;
+        if (_MotherPlanet == null || _Count <= 0)
+        {
+            return false;
+        }
         for (int i = 0; i < _Count; i++)
         {
             _UnitMagicPool.DirectSpawnHellGate(transform.position + transform.right * ((i - (_Count - 1) * 0.5f) * 4f), transform.forward);
@@ -667,7 +932,10 @@ public class UnitPlayer : MonoBehaviour
         int _Count = 0;
         for (int i = 0; i < _List.Count; i++)
         {
-            if (_List[i] != null && !_List[i].gameObject.activeSelf) _Count++;
+            if (_List[i] != null && !_List[i].gameObject.activeSelf)
+            {
+                _Count++;
+            }
         }
         return _Count;
     }
@@ -714,7 +982,10 @@ public class UnitPlayer : MonoBehaviour
     // Puts the weapon back in hand at rest (also used on start and death by every hero).
     public void GetSwordForAmi()
     {
-        if (_MeeleeWeapon == null) return;
+        if (_MeeleeWeapon == null)
+        {
+            return;
+        }
         _MeeleeWeapon.transform.SetParent(_WeaponParent);
         _MeeleeWeapon.transform.localPosition = _WeaponLocalPos;
         _MeeleeWeapon.transform.localRotation = _WeaponLocalRot;
@@ -739,11 +1010,20 @@ public class UnitPlayer : MonoBehaviour
         for (int i = 0; i < _List.Count; i++)
         {
             UnitPlayer _Other = _List[i];
-            if (_Other == null || _Other == this || _Other._IsDeath || !IsMyEnemyCheckForFinding(_Other)) continue;
+            if (_Other == null || _Other == this || _Other._IsDeath || !IsMyEnemyCheckForFinding(_Other))
+            {
+                continue;
+            }
             Vector3 _To = _Other.transform.position - transform.position;
-            if (Vector3.Dot(_To, _To) > _searchingRangeR) continue;
+            if (Vector3.Dot(_To, _To) > _searchingRangeR)
+            {
+                continue;
+            }
             float _Deg = Mathf.Acos(Mathf.Clamp(Vector3.Dot(transform.forward, _To.normalized), -1f, 1f)) * Mathf.Rad2Deg;
-            if (_Deg < _deg) _TargetEnemyPlayer = _Other;
+            if (_Deg < _deg)
+            {
+                _TargetEnemyPlayer = _Other;
+            }
         }
     }
 
@@ -762,11 +1042,23 @@ public class UnitPlayer : MonoBehaviour
     // Enemies by the mode's sides alone.
     bool IsRealEnemy(UnitPlayer _Other)
     {
-        if (_Other == null || _Other == this) return false;
+        if (_Other == null || _Other == this)
+        {
+            return false;
+        }
         GameMode _Mode = _DataManager._CurrGameMode;
-        if (_Mode == GameMode.BattleRoyale) return true;
-        if (IsZombie(this) != IsZombie(_Other)) return true;
-        if (_Mode == GameMode.TeamDeathMatch) return !IsZombie(this) && _IsEnemyTeam != _Other._IsEnemyTeam;
+        if (_Mode == GameMode.BattleRoyale)
+        {
+            return true;
+        }
+        if (IsZombie(this) != IsZombie(_Other))
+        {
+            return true;
+        }
+        if (_Mode == GameMode.TeamDeathMatch)
+        {
+            return !IsZombie(this) && _IsEnemyTeam != _Other._IsEnemyTeam;
+        }
         return false;
     }
 
@@ -776,10 +1068,22 @@ public class UnitPlayer : MonoBehaviour
     /// </summary>
     public bool IsMyEnemyCheck(UnitPlayer _Other)
     {
-        if (_Other == null || _Other == this) return false;
-        if (IsRealEnemy(_Other)) return true;
-        if (IsZombie(this) || IsZombie(_Other)) return false;
-        if (_IsPlayer && _DataManager._CurrGameMode != GameMode.TeamDeathMatch) return true;
+        if (_Other == null || _Other == this)
+        {
+            return false;
+        }
+        if (IsRealEnemy(_Other))
+        {
+            return true;
+        }
+        if (IsZombie(this) || IsZombie(_Other))
+        {
+            return false;
+        }
+        if (_IsPlayer && _DataManager._CurrGameMode != GameMode.TeamDeathMatch)
+        {
+            return true;
+        }
         return IsChaotic(_Other);
     }
 
@@ -788,8 +1092,14 @@ public class UnitPlayer : MonoBehaviour
     /// </summary>
     public bool IsMyEnemyCheckForFinding(UnitPlayer _Other)
     {
-        if (_Other == null || _Other == this || _Other._IsStealth) return false;
-        if (IsRealEnemy(_Other)) return true;
+        if (_Other == null || _Other == this || _Other._IsStealth)
+        {
+            return false;
+        }
+        if (IsRealEnemy(_Other))
+        {
+            return true;
+        }
         return !IsZombie(this) && !IsZombie(_Other) && IsChaotic(_Other);
     }
 
@@ -803,18 +1113,27 @@ public class UnitPlayer : MonoBehaviour
 
     public void DealTargetByMelee(UnitPlayer _Target)
     {
-        if (CanHurt(_Target)) _Target.GotDMG(this, false, 0);
+        if (CanHurt(_Target))
+        {
+            _Target.GotDMG(this, false, 0);
+        }
     }
 
     public void DealTargetByMagic(UnitPlayer _Target)
     {
-        if (CanHurt(_Target)) _Target.TakeDMG(this, true, 0, 1f);
+        if (CanHurt(_Target))
+        {
+            _Target.TakeDMG(this, true, 0, 1f);
+        }
     }
 
     // Lighter magic (dark pillar, ice shard): half damage.
     public void DealTargetByMagicSecond(UnitPlayer _Target)
     {
-        if (CanHurt(_Target)) _Target.TakeDMG(this, true, 0, 0.5f);
+        if (CanHurt(_Target))
+        {
+            _Target.TakeDMG(this, true, 0, 0.5f);
+        }
     }
 
     /// <summary>
@@ -832,13 +1151,19 @@ public class UnitPlayer : MonoBehaviour
     /// </summary>
     void TakeDMG(UnitPlayer _Attacker, bool _IsMagic, int _fixedDMG, float _Rate)
     {
-        if (_IsDeath) return;
+        if (_IsDeath)
+        {
+            return;
+        }
 
         int _DMG = _fixedDMG;
         bool _Strong = false;
         if (_fixedDMG <= 0)
         {
-            if (_Attacker == null) return;
+            if (_Attacker == null)
+            {
+                return;
+            }
             if (Random.Range(0, 100) < Mathf.Min(_DEX + _DEXGem, 30))
             {
                 _UITextRoot.ShowMSG("MISS", 0, Color.white, 50, new Vector3(0, 0.1f, 0), false, 60, new Vector3(0, -0.003f, 0));
@@ -887,7 +1212,10 @@ public class UnitPlayer : MonoBehaviour
             }
 
             // An AI unit turns on whoever hurt it, if it may aim at them.
-            if (!_IsPlayer && IsMyEnemyCheckForFinding(_Attacker)) _TargetEnemyPlayer = _Attacker;
+            if (!_IsPlayer && IsMyEnemyCheckForFinding(_Attacker))
+            {
+                _TargetEnemyPlayer = _Attacker;
+            }
         }
 
         _CurrHP -= _DMG;
@@ -910,7 +1238,10 @@ public class UnitPlayer : MonoBehaviour
         _CurrActionState = ActionState.WAITING;
         SetAnim(6);
         PlaySound(4);
-        if (_IsStealth) EndStealth();
+        if (_IsStealth)
+        {
+            EndStealth();
+        }
 
         _BoxCollider.enabled = false;
         _CapsuleCollider.enabled = false;
@@ -935,8 +1266,14 @@ public class UnitPlayer : MonoBehaviour
 
         if (_MotherPlanet != null)
         {
-            if (_CurrTeamType == TeamType.Zombie) _MotherPlanet.RecieveMSGfromZombieDeath();
-            if (_IsBoss) _MotherPlanet.RecieveMSGfromBossDeath();
+            if (_CurrTeamType == TeamType.Zombie)
+            {
+                _MotherPlanet.RecieveMSGfromZombieDeath();
+            }
+            if (_IsBoss)
+            {
+                _MotherPlanet.RecieveMSGfromBossDeath();
+            }
         }
 
         if (_IsPlayer)
@@ -958,7 +1295,10 @@ public class UnitPlayer : MonoBehaviour
         {
             _CurrLevel++;
             _LvUp++;
-            if (!_IsPlayer) GrowRandomStat();
+            if (!_IsPlayer)
+            {
+                GrowRandomStat();
+            }
         }
 
         if (_IsPlayer)
@@ -980,11 +1320,17 @@ public class UnitPlayer : MonoBehaviour
     // One gem from the sleeping pool: a hero drops its own gem type, a zombie any of the five.
     void DropGem()
     {
-        if (_MotherPlanet == null || _GameManager._SleepingGemObjectRoot == null) return;
+        if (_MotherPlanet == null || _GameManager._SleepingGemObjectRoot == null)
+        {
+            return;
+        }
         UnitGem[] _Gems = _GameManager._SleepingGemObjectRoot.GetComponentsInChildren<UnitGem>(true);
         for (int i = 0; i < _Gems.Length; i++)
         {
-            if (_Gems[i].gameObject.activeSelf) continue;
+            if (_Gems[i].gameObject.activeSelf)
+            {
+                continue;
+            }
 
             CharacterInfo _Info = _CurrTeamType == TeamType.Zombie ? null : _DataManager.GetCharInfoList(_CharacterType);
             _Gems[i]._GemType = _Info != null ? _Info._GemType : (GemType)Random.Range(0, 5);
@@ -1012,7 +1358,10 @@ public class UnitPlayer : MonoBehaviour
         _ChaoCount = 0;
         _Infected = false;
         _TargetEnemyPlayer = null;
-        if (!_GameManager._SleepingPlayerList.Contains(this)) _GameManager._SleepingPlayerList.Add(this);
+        if (!_GameManager._SleepingPlayerList.Contains(this))
+        {
+            _GameManager._SleepingPlayerList.Add(this);
+        }
         gameObject.SetActive(false);
     }
 
@@ -1024,11 +1373,26 @@ public class UnitPlayer : MonoBehaviour
         string _GemName;
         switch (_Type)
         {
-            case GemType.Heart: _DataManager._UserHeart += _Count; _GemName = "하트"; break;
-            case GemType.Tear: _DataManager._UserTear += _Count; _GemName = "눈물"; break;
-            case GemType.Pyramid: _DataManager._UserPyramid += _Count; _GemName = "피라미드"; break;
-            case GemType.Star: _DataManager._UserStar += _Count; _GemName = "별"; break;
-            default: _DataManager._UserDiamond += _Count; _GemName = "다이아몬드"; break;
+            case GemType.Heart:
+                _DataManager._UserHeart += _Count;
+                _GemName = "하트";
+                break;
+            case GemType.Tear:
+                _DataManager._UserTear += _Count;
+                _GemName = "눈물";
+                break;
+            case GemType.Pyramid:
+                _DataManager._UserPyramid += _Count;
+                _GemName = "피라미드";
+                break;
+            case GemType.Star:
+                _DataManager._UserStar += _Count;
+                _GemName = "별";
+                break;
+            default:
+                _DataManager._UserDiamond += _Count;
+                _GemName = "다이아몬드";
+                break;
         }
         _UITextRoot.ShowMSG(_GemName + " +" + _Count, 0, new Color(1f, 0.9f, 0.2f, 1f), 50, new Vector3(0, 0.1f, 0), true, 60, Vector3.zero);
     }
@@ -1037,7 +1401,10 @@ public class UnitPlayer : MonoBehaviour
     {
         for (int i = 0; i < _CurrPassiveList.Count; i++)
         {
-            if (_CurrPassiveList[i]._TypeLvUpComponent == _Type) return _CurrPassiveList[i]._IsOn;
+            if (_CurrPassiveList[i]._TypeLvUpComponent == _Type)
+            {
+                return _CurrPassiveList[i]._IsOn;
+            }
         }
         return false;
     }
@@ -1092,12 +1459,18 @@ public class UnitPlayer : MonoBehaviour
     // 0 wait, 1 move, 2 swing, 3 skill, 4 jump, 5 knocked down, 6 dead.
     void SetAnim(int _Num)
     {
-        if (_Animator != null) _Animator.SetInteger("animation", _Num);
+        if (_Animator != null)
+        {
+            _Animator.SetInteger("animation", _Num);
+        }
     }
 
     // Clips: 0 swing, 1 skill, 2 jump, 3 hit, 4 death.
     void PlaySound(int _Num)
     {
-        if (_UnitSoundManagement != null) _UnitSoundManagement.SoundPlay(_Num);
+        if (_UnitSoundManagement != null)
+        {
+            _UnitSoundManagement.SoundPlay(_Num);
+        }
     }
 }

@@ -16,7 +16,9 @@ public class UnitSoundManagement : MonoBehaviour
     public void SoundPlay(int _Num)
     {
         if (!DataManager.Instance._BGMManager._SoundOn)
+        {
             return;
+        }
 
         _AudioSource.PlayOneShot(_Clips[_Num]);
     }

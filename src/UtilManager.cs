@@ -69,7 +69,9 @@ public class UtilManager : MonoBehaviour
 
         // A first start has no save yet: the empty string tells the caller to keep its defaults.
         if (!File.Exists(Path))
+        {
             return Retstr;
+        }
 
         FileStream fp = new FileStream(Path, FileMode.Open);
         StreamReader sr = new StreamReader(fp, Encoding.UTF8);
