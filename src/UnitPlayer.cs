@@ -695,11 +695,10 @@ public class UnitPlayer : MonoBehaviour
                 }
                 break;
             case CharacterType.Hara:
-                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkPillarList) == 0)
+                if (!SpawnDarkPillar())
                 {
                     return;
                 }
-                _Pool.DirectSpawnDarkPillar(transform.position, transform.forward);
                 break;
             default:
                 return;
@@ -825,11 +824,10 @@ public class UnitPlayer : MonoBehaviour
                 _Pool.CastOnLightningBigBang();
                 break;
             case CharacterType.Ai:
-                if (_MotherPlanet == null || IdleCount(_Pool._WholeMagicDarkPillarList) == 0)
+                if (!SpawnDarkPillar())
                 {
                     return;
                 }
-                _Pool.DirectSpawnDarkPillar(transform.position, transform.forward);
                 break;
             case CharacterType.Eri:
                 if (!SpawnHellGates(1))
@@ -908,6 +906,17 @@ public class UnitPlayer : MonoBehaviour
             transform.up = transform.position - _MotherPlanet.transform.position;
         }
         KeepHeading();
+    }
+
+    // A dark pillar ahead (Hara's skill A, Ai's skill C); false when none is free.
+    bool SpawnDarkPillar()
+    {
+        if (_MotherPlanet == null || IdleCount(_UnitMagicPool._WholeMagicDarkPillarList) == 0)
+        {
+            return false;
+        }
+        _UnitMagicPool.DirectSpawnDarkPillar(transform.position, transform.forward);
+        return true;
     }
 
     /// <summary>
