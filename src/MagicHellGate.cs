@@ -22,10 +22,10 @@ public class MagicHellGate : MonoBehaviour
         if (other.CompareTag("UnitPlayer"))
         {
             _UnitMagicPool._UnitPlayer.DealTargetByMagic(other.GetComponent<UnitPlayer>());
-            // The push direction adds the gate's backward vector to the player's world position,
-            // so it depends on where the player sits relative to the world origin.
+            // The push direction adds the gate's backward vector to the direction from the gate to
+            // the player, so the player is flung back and away from the gate.
             other.GetComponent<UnitPlayer>()._RigidBody.AddForce(
-                (-transform.forward + other.GetComponent<UnitPlayer>().transform.position).normalized * 2000000f,
+                (-transform.forward + (other.GetComponent<UnitPlayer>().transform.position - transform.position).normalized).normalized * 2000000f,
                 ForceMode.Impulse
                 );
         }

@@ -45,7 +45,7 @@ public class MagicLightningBigBang : MonoBehaviour
             _CurrVec.y = _CurrVec.y * 0.995f;
             _CurrVec.z = _CurrVec.z * 0.995f;
             transform.localScale = _CurrVec;
-            transform.Translate((-transform.position + _UnitPlayer._MotherPlanet.transform.position).normalized * 0.03f);
+            transform.Translate((-transform.position + _UnitPlayer._MotherPlanet.transform.position).normalized * 0.03f, Space.World);
         }
     }
 

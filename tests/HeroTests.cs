@@ -126,6 +126,14 @@ public class HeroTests
         return Vector3.Dot(me.transform.forward, (to - me.transform.up * Vector3.Dot(to, me.transform.up)).normalized);
     }
 
+    /// <summary>How far the other point lies from the first along the ground under the first.</summary>
+    static float AlongGround(Transform planet, Vector3 at, Vector3 other)
+    {
+        Vector3 up = (at - planet.position).normalized;
+        Vector3 d = other - at;
+        return (d - up * Vector3.Dot(d, up)).magnitude;
+    }
+
     static int Active<T>(List<T> list) where T : Component => list.Count(m => m.gameObject.activeSelf);
 
     /// <summary>Every magic object is off, under its root (a fire missile goes home only on a hit).</summary>
@@ -226,9 +234,11 @@ public class HeroTests
                 Assert.True(zombie._CurrHP < hp || !Misses(zombie).IsSubsetOf(missed));   // it got there
                 Press(me, "BTN4");
                 var bang = pool._WholeMagicLightningBigBangList[0].transform;
-                float far = (zombie.transform.position - bang.position).magnitude;
+                float far = AlongGround(planet, zombie.transform.position, bang.position);
+                float deep = (bang.position - planet.position).magnitude;
                 Play.Do("wait 0.2");
-                Assert.True((zombie.transform.position - bang.position).magnitude < far - 0.2f);   // pulled in
+                Assert.True(AlongGround(planet, zombie.transform.position, bang.position) < far - 0.1f);   // pulled in
+                Assert.InRange(deep - (bang.position - planet.position).magnitude, 0.25f, 0.35f);   // sinking to the centre
                 break;
             case CharacterType.Masa:
                 Assert.True(BlinksBehind(me, "BTN3", zombie));
@@ -261,7 +271,12 @@ public class HeroTests
                 Assert.True(BlinksBehind(me, "BTN3", zombie));
                 Press(me, "BTN2");
                 Ready(me, "BTN4");
-                Assert.True(Hits(me, "BTN4", Sturdy(Summon(me, TeamType.Zombie, 9f)), 3f));   // a newcomer walks into the gate
+                var newcomer = Sturdy(Summon(me, TeamType.Zombie, 9f));
+                Assert.True(Hits(me, "BTN4", newcomer, 3f));   // a newcomer walks into the gate
+                Play.Do("wait 0.05");
+                Vector3 fling = newcomer._RigidBody.velocity, up = (newcomer.transform.position - planet.position).normalized;
+                Assert.True(fling.magnitude > 5f && System.Math.Abs(Vector3.Dot(fling, up)) < fling.magnitude * 0.5f);   // and is flung along the ground
+                Assert.True(Vector3.Dot(fling, newcomer.transform.position - me.transform.position) > 0f);   // away from her
                 break;
             case CharacterType.Hara:
                 Assert.True(Hits(me, "BTN2", zombie));   // pillar

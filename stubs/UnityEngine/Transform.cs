@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum Space { World = 0, Self = 1 }
+
     public class Transform : Component
     {
         internal Vector3 _lp;
@@ -103,6 +105,19 @@ namespace UnityEngine
 
         /// <summary>Moves along the local axes by rotation only; scale does not stretch the step.</summary>
         public void Translate(Vector3 translation) => position += rotation * translation;
+
+        /// <summary>Space.World moves by the vector as it is.</summary>
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            if (relativeTo == Space.World)
+            {
+                position += translation;
+            }
+            else
+            {
+                Translate(translation);
+            }
+        }
 
         public void LookAt(Transform target) => LookAt(target.position);
 
