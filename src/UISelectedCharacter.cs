@@ -18,6 +18,8 @@ public class UISelectedCharacter : MonoBehaviour
 
     public UnitPlayerTitle _SelectedUnitPlayerTitle;
 
+    private IEnumerator ActionInstructorRef;
+
     void Start()
     {
         _TitleManager = GetComponentInParent<TitleManager>();
@@ -101,9 +103,14 @@ public class UISelectedCharacter : MonoBehaviour
             }
         }
 
-        // Each call starts another ActionInstructor without stopping the earlier ones, so after
-        // several selections more than one emote loop can be driving animators at the same time.
-        StartCoroutine(ActionInstructor());
+        // Stops the earlier ActionInstructor so only one intro and emote loop drives the selected
+        // character's animator.
+        if (ActionInstructorRef != null)
+        {
+            StopCoroutine(ActionInstructorRef);
+        }
+        ActionInstructorRef = ActionInstructor();
+        StartCoroutine(ActionInstructorRef);
     }
 
     void DisplayGemPriceForBuying(bool _DoSet)

@@ -90,6 +90,12 @@ public class TitleTests
         Assert.Equal("마검사 켄", Play.Text("HeroName"));
         Assert.Null(Play.Text("BuyPrice"));
         Assert.True(Shown("Drop") && Shown("DropBattleRoyale") && Shown("DropTeamDeathMatch"));
+
+        // Only the shown hero's own intro drives the model: Aki's 1.3 s step does not reach Ai.
+        Play.Do("tap Left", "tap Left", "tap Left", "wait 2");
+        var ai = Play.One<UISelectedCharacter>()._SelectedUnitPlayerTitle;
+        Assert.Equal(CharacterType.Ai, ai._CharcterType);
+        Assert.Equal(128, ai._Animator.GetInteger("animation"));
         Assert.Equal(0, EngineLoop.ErrorCount);
     }
 
