@@ -59,8 +59,13 @@ public class UnitMagicPool : MonoBehaviour
     {
         if (_CastedMagicFireMissileList.Count < _WholeMagicFireMissileList.Count)
         {
+            // Missiles cast away leave the casted list while still in flight, so the pool may have
+            // no free one.
             MagicFireMissile _FireMissile = FindUnActivatedFireMissile();
-            _FireMissile.gameObject.SetActive(true);
+            if (_FireMissile != null)
+            {
+                _FireMissile.gameObject.SetActive(true);
+            }
         }
     }
     private MagicFireMissile FindUnActivatedFireMissile()
@@ -585,7 +590,7 @@ public class UnitMagicPool : MonoBehaviour
                 && !_GameManager._CurrPlayerList[i]._IsDeath
                 && _UnitPlayer.IsMyEnemyCheckForFinding(_GameManager._CurrPlayerList[i])
                 && DistBetweenR(_GameManager._CurrPlayerList[i].transform.position, transform.position) <= _searchingRangeR
-                && _closestTargetR >= _searchingRangeR)
+                && DistBetweenR(_GameManager._CurrPlayerList[i].transform.position, transform.position) < _closestTargetR)
             {
                 // This is the angle in degrees between the caster's forward and the direction to
                 // the candidate, so _deg is the half-width of the view cone. With _deg = 40 the
@@ -595,7 +600,7 @@ public class UnitMagicPool : MonoBehaviour
                 float testR = Mathf.Acos(Vector3.Dot(transform.forward, (_GameManager._CurrPlayerList[i].transform.position - transform.position).normalized)) * Mathf.Rad2Deg;
                 if (testR < _deg)
                 {
-                    _closestTargetR = _searchingRangeR;
+                    _closestTargetR = DistBetweenR(_GameManager._CurrPlayerList[i].transform.position, transform.position);
                     _MagicATKTarget = _GameManager._CurrPlayerList[i];
                 }
             }
@@ -616,9 +621,9 @@ public class UnitMagicPool : MonoBehaviour
                 && !_GameManager._CurrPlayerList[i]._IsDeath
                 && _UnitPlayer.IsMyEnemyCheckForFinding(_GameManager._CurrPlayerList[i])
                 && DistBetweenR(_GameManager._CurrPlayerList[i].transform.position, transform.position) <= _searchingRangeR
-                && _closestTargetR >= _searchingRangeR)
+                && DistBetweenR(_GameManager._CurrPlayerList[i].transform.position, transform.position) < _closestTargetR)
             {
-                _closestTargetR = _searchingRangeR;
+                _closestTargetR = DistBetweenR(_GameManager._CurrPlayerList[i].transform.position, transform.position);
                 _MagicATKTarget = _GameManager._CurrPlayerList[i];
             }
         }

@@ -1010,11 +1010,12 @@ public class UnitPlayer : MonoBehaviour
 
     /// <summary>
     /// Same choice as UnitMagicPool.FindMagicalTargetInSight: squared range, cone of _deg each side
-    /// of forward, and the last fitting unit of _CurrPlayerList wins.
+    /// of forward, and the nearest fitting unit wins.
     /// </summary>
     public void FindTargetEnemyPlayerInSight(int _deg, float _searchingRangeR)
     {
         _TargetEnemyPlayer = null;
+        float _ClosestR = _searchingRangeR;
         List<UnitPlayer> _List = _GameManager._CurrPlayerList;
         for (int i = 0; i < _List.Count; i++)
         {
@@ -1024,7 +1025,7 @@ public class UnitPlayer : MonoBehaviour
                 continue;
             }
             Vector3 _To = _Other.transform.position - transform.position;
-            if (Vector3.Dot(_To, _To) > _searchingRangeR)
+            if (Vector3.Dot(_To, _To) > _ClosestR)
             {
                 continue;
             }
@@ -1032,6 +1033,7 @@ public class UnitPlayer : MonoBehaviour
             if (_Deg < _deg)
             {
                 _TargetEnemyPlayer = _Other;
+                _ClosestR = Vector3.Dot(_To, _To);
             }
         }
     }

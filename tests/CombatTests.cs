@@ -125,15 +125,16 @@ public class CombatTests
         Assert.True(ken.IsMyEnemyCheck(foe) && foe.IsMyEnemyCheckForFinding(friend) && zombie.IsMyEnemyCheck(friend));
         Assert.False(ken.IsMyEnemyCheck(friend) || friend.IsMyEnemyCheckForFinding(ken));
 
-        // In sight: the last fitting unit in the cone and range; never a stealthed one.
+        // In sight: the nearest fitting unit in the cone and range (the zombie, though the boss
+        // comes later in the list); never a stealthed one.
         dm._CurrGameMode = GameMode.Stage;
         ken.FindTargetEnemyPlayerInSight(60, 400f);
-        Assert.Same(boss, ken._TargetEnemyPlayer);
-        boss.BeStealth();
-        Assert.True(ken.IsMyEnemyCheck(boss));
-        ken.FindTargetEnemyPlayerInSight(60, 400f);
         Assert.Same(zombie, ken._TargetEnemyPlayer);
-        ken.FindTargetEnemyPlayerInSight(60, 16f);   // 5 units away: out of a range of 4
+        zombie.BeStealth();
+        Assert.True(ken.IsMyEnemyCheck(zombie));
+        ken.FindTargetEnemyPlayerInSight(60, 400f);
+        Assert.Same(boss, ken._TargetEnemyPlayer);
+        ken.FindTargetEnemyPlayerInSight(60, 25f);   // 6 units away: out of a range of 5
         Assert.Null(ken._TargetEnemyPlayer);
     }
 

@@ -119,6 +119,9 @@ public class GameSceneTests
         var gm = Play.Game1(CharacterType.Reiji);
         var hero = gm._MainPlayer;
         hero._CurrLevel = 3;   // skill B opens at level 3
+        // Alone on the planet: zombies go for the nearest human and would jostle the landing.
+        gm._WholePlanetList.ForEach(p => p._NormalCapacityCountPlayer = p._NormalCapacityCountZombie = 0);
+        gm._CurrPlayerList.Where(u => u != hero).ToList().ForEach(u => u.gameObject.SetActive(false));
         var tc = gm._TheController;
 
         Play.Do("tap BTN1", "wait 0.1");
@@ -249,6 +252,7 @@ public class GameSceneTests
         {
             // With the boss on the enemy side, the arena's next drops bring an ally.
             var earth = gm._MainPlayer._MotherPlanet;
+            gm._MainPlayer._MaxHP = gm._MainPlayer._CurrHP = 100000;   // lives through the wait
             earth._NormalCapacityCountPlayer = 5;
             earth.SummonBoss();
             foreach (var unit in earth.GetComponentsInChildren<UnitPlayer>().Where(u => !u._IsPlayer && !u._IsBoss && u._CurrTeamType == TeamType.Player))
