@@ -98,8 +98,10 @@ public class MagicLightningBolt : MonoBehaviour
 
     void Spawn()
     {
-        // The effect is detached so it keeps playing while the bolt moves on or is disabled.
-        FXSpawn.transform.SetParent(_UnitMagicPool._IceWaveRoot.transform);
+        // The effect is brought to this hit and detached, so it keeps playing here while the bolt
+        // moves on or is disabled.
+        FXSpawn.transform.position = transform.position;
+        FXSpawn.transform.SetParent(_UnitMagicPool._LightningBoltRoot.transform);
         for (int i = 0; i < _tempParticleSystems.Length; i++)
         {
             _tempParticleSystems[i].Play();

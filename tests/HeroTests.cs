@@ -239,6 +239,18 @@ public class HeroTests
                 Play.Do("wait 0.2");
                 Assert.True(AlongGround(planet, zombie.transform.position, bang.position) < far - 0.1f);   // pulled in
                 Assert.InRange(deep - (bang.position - planet.position).magnitude, 0.25f, 0.35f);   // sinking to the centre
+                // A bolt that chains from the zombie to a second one plays its effect at the second.
+                Face(me, zombie);
+                me._GameManager._IsGlobalPause = true;   // no one walks or swings meanwhile
+                var second = Sturdy(Summon(me, TeamType.Zombie, -4f));   // behind her, out of the first aim
+                for (int i = 0; i < 6 && second._CurrHP == 1000; i++)
+                {
+                    pool.CastAwayALightningBoltFoward();
+                    Play.Do("wait 0.6");
+                }
+                Assert.True(second._CurrHP < 1000);
+                Assert.Contains(pool._WholeMagicLightningBoltList, b => b.FXSpawn.transform.parent != b.transform && (b.FXSpawn.transform.position - second.transform.position).magnitude < 2f);
+                me._GameManager._IsGlobalPause = false;
                 break;
             case CharacterType.Masa:
                 Assert.True(BlinksBehind(me, "BTN3", zombie));
