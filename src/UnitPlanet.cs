@@ -64,9 +64,9 @@ public class UnitPlanet : MonoBehaviour
     {
         transform.Rotate(0, 0, Time.deltaTime * RotationSpeedDPerS);
 
-        // Rotation keeps running during a global pause; only spawning stops. This line needs
-        // _GameManager, which is set only when DataManager._SceneNum is 1.
-        if(_GameManager._IsGlobalPause)
+        // Rotation keeps running during a global pause; only spawning stops. A title-scene planet
+        // has no _GameManager and only rotates.
+        if(_GameManager == null || _GameManager._IsGlobalPause)
         {
             return;
         }
@@ -84,6 +84,11 @@ public class UnitPlanet : MonoBehaviour
         // The short waits give other objects' Start a chance to run before this planet registers
         // in _WholePlanetList and reads its children.
         yield return new WaitForSeconds(0.01f);
+
+        if (_GameManager == null)
+        {
+            yield break;
+        }
 
         _GameManager._WholePlanetList.Add(this);
 
