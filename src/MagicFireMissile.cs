@@ -78,8 +78,9 @@ public class MagicFireMissile : MonoBehaviour
         if (other.CompareTag("UnitPlayer"))
         {
             UnitPlayer tempUP = other.GetComponent<UnitPlayer>();
-            // Skips the caster and non-enemies. Damage is credited to the pool's player.
-            if (tempUP != _UnitPlayer)
+            // Skips the caster and non-enemies, and any touch after the first hit (FXSpawn leaves the
+            // missile on a hit). Damage is credited to the pool's player.
+            if (tempUP != _UnitPlayer && FXSpawn.transform.parent == transform)
             {
                 if (_UnitPlayer.IsMyEnemyCheck(tempUP))
                 {

@@ -32,7 +32,7 @@ public class UIOptionWindow : MonoBehaviour
     void    Update()
     {
         // Escape, the Android back button, closes the window even while it is not the active menu;
-        // CloseUIWindow always resets timeScale to 1.
+        // CloseUIWindow resets timeScale to 1, or to 0.1 under the level-up window.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             CloseUIWindow();
@@ -59,8 +59,8 @@ public class UIOptionWindow : MonoBehaviour
         }
         
         _DataManager._BGMManager.SoundPlay(0);
-        // Time is fully stopped in both scenes; CloseUIWindow restores it to 1, which also
-        // overrides the level-up window's 0.1 slow motion.
+        // Time is fully stopped in both scenes; CloseUIWindow restores it to 1, or to the level-up
+        // window's 0.1 slow motion and pause while that window still waits for a choice.
         Time.timeScale = 0;
     }
     
@@ -75,6 +75,11 @@ public class UIOptionWindow : MonoBehaviour
         }
         
         Time.timeScale = 1;
+        if (DataManager._SceneNum == 1 && _DataManager._GameManager._UILevelUpWindow.gameObject.activeSelf)
+        {
+            _DataManager._GameManager._IsGlobalPause = true;
+            Time.timeScale = 0.1f;
+        }
     }
     
     public  void    ExitGame()

@@ -53,7 +53,7 @@ public class UITextRoot : MonoBehaviour
 
     /// <summary>
     /// Uses the first inactive label. If all 50 are in use, the message is dropped. If this object
-    /// is inactive, the label is filled in but never shown, so it stays free for reuse.
+    /// is inactive in the hierarchy, the label is filled in but never shown, so it stays free for reuse.
     /// </summary>
     public void ShowMSG(string _msg, float _delaySec, Color _color, int _size, Vector3 _force, bool _dontdown, int _playFrame, Vector3 _downForce)
     {
@@ -67,7 +67,7 @@ public class UITextRoot : MonoBehaviour
                     _tempTextBox.text = _msg;
                     _tempTextBox.color = _color;
                     _tempTextBox.fontSize = _size;
-                    if (gameObject.activeSelf)
+                    if (gameObject.activeInHierarchy)
                     {
                         // The force is halved before use. A force of (0, 4, 0) moves the label 2
                         // units per frame at first.

@@ -6,7 +6,7 @@ public class UnitGemUI : MonoBehaviour {
 	public void OnEnable(){
 		// Fills from children only when none are assigned in the inspector.
 		if (_GemObjs.Length == 0) {
-			_GemObjs = GetComponentsInChildren <QUTransformAnimation> ();
+			_GemObjs = GetComponentsInChildren <QUTransformAnimation> (true);
 		}
 	}
 

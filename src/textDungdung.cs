@@ -23,9 +23,8 @@ public class textDungdung : MonoBehaviour
     
     private IEnumerator     StartOn()
     {
-        // Random.Range with int arguments excludes the max, so this always yields 0 and the wait
-        // is zero seconds.
-        yield return new WaitForSeconds(Random.Range(0, 1));
+        // A float range, so each instance waits its own 0 to 1 second before it starts bobbing.
+        yield return new WaitForSeconds(Random.Range(0f, 1f));
         bStart = true;
     }
     
