@@ -53,7 +53,8 @@ public class UITextRoot : MonoBehaviour
 
     /// <summary>
     /// Uses the first inactive label. If all 50 are in use, the message is dropped. If this object
-    /// is inactive in the hierarchy, the label is filled in but never shown, so it stays free for reuse.
+    /// is inactive in the hierarchy, the label is filled in but never shown, so it stays free for
+    /// reuse.
     /// </summary>
     public void ShowMSG(string _msg, float _delaySec, Color _color, int _size, Vector3 _force, bool _dontdown, int _playFrame, Vector3 _downForce)
     {
