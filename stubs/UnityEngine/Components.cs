@@ -82,7 +82,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value) => _ints[name] = value;
         public int GetInteger(string name) => _ints.TryGetValue(name, out int v) ? v : 0;
         public void SetBool(string name, bool value) => _bools[name] = value;
-        public bool GetBool(string name) => _bools.TryGetValue(name, out bool v) && v;
     }
 
     public class AudioClip : Object

@@ -44,7 +44,6 @@ namespace UnityEngine
                 go.transform.root.gameObject._dontDestroy = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Serialization.Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Serialization.Instantiate(original, parent);
 
         /// <summary>The first component of the type on an active object, or null.</summary>
@@ -150,14 +149,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in _components)
-                if (c is T t && !c._destroyed) list.Add(t);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -220,7 +211,6 @@ namespace UnityEngine
         public string tag { get => _go.tag; set => _go.tag = value; }
         public bool CompareTag(string tag) => _go.CompareTag(tag);
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);

@@ -107,17 +107,7 @@ namespace UnityEngine
         public void Translate(Vector3 translation) => position += rotation * translation;
 
         /// <summary>Space.World moves by the vector as it is.</summary>
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.World)
-            {
-                position += translation;
-            }
-            else
-            {
-                Translate(translation);
-            }
-        }
+        public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : rotation * translation;
 
         public void LookAt(Transform target) => LookAt(target.position);
 
