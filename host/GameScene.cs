@@ -180,7 +180,6 @@ public static class GameScene
     static UnitPlayer Hero(GameObject thePlayer, CharacterType type, UnitPlanet mars)
     {
         var unit = UnitBuilder.Build(thePlayer, type.ToString(), type, TeamType.Player, mars);
-        unit._IsPlayer = false;
         unit.gameObject.SetActive(false);
         return unit;
     }

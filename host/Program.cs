@@ -9,9 +9,11 @@ public static class Program
     {
         Game.Boot();
 
-        string line;
-        while (!Game.Stopped && (line = Console.ReadLine()) != null)
+        while (!Game.Stopped)
         {
+            string line = Console.ReadLine();
+            if (line == null)
+                break;
             if (Console.IsInputRedirected && line.Trim().Length > 0)
                 Console.WriteLine("> " + line.Trim());
             Console.Write(Game.Execute(line));

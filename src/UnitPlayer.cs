@@ -920,7 +920,8 @@ public class UnitPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Aki's gates (more with INT) stand side by side, 4 units apart; false when none is free.
+    /// Hell gates side by side, 4 units apart (Aki's skill A, more with INT; one for Hara's skill B
+    /// and Eri's skill C); false when none is free.
     /// </summary>
     bool SpawnHellGates(int _Count)
     {
