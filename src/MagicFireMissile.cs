@@ -16,9 +16,9 @@ public class MagicFireMissile : MonoBehaviour
     public ParticleSystem[] _tempParticleSystems;
 
     public bool _IsHolding;
-    float _HoldingLow;
+    float _HoldingRho;
     float _HoldingTheta;
-    float _HoldingPie;
+    float _HoldingPhi;
     float _w;
     Vector3 _tempPos;
 
@@ -49,7 +49,7 @@ public class MagicFireMissile : MonoBehaviour
         {
             _FX_Mover._IsHolding = false;
         }
-        _HoldingLow = 1.6f;
+        _HoldingRho = 1.6f;
         _w = 0.05f;
         _tempParticleSystem = FXSpawn.GetComponent<ParticleSystem>();
         _tempParticleSystems = FXSpawn.GetComponentsInChildren<ParticleSystem>();
@@ -64,11 +64,11 @@ public class MagicFireMissile : MonoBehaviour
         {
             // Orbits on a sphere of radius 1.6. The polar angle wobbles between 50° and 70°, and
             // the azimuth gains 0.05 rad per physics step, so one lap takes about 126 steps.
-            _HoldingTheta = (60f + 10f * Mathf.Sin(_HoldingPie * 0.3f)) * Mathf.Deg2Rad;
-            _HoldingPie += _w;
-            _tempPos.x = _HoldingLow * Mathf.Sin(_HoldingTheta) * Mathf.Cos(_HoldingPie);
-            _tempPos.y = _HoldingLow * Mathf.Cos(_HoldingTheta);
-            _tempPos.z = _HoldingLow * Mathf.Sin(_HoldingTheta) * Mathf.Sin(_HoldingPie);
+            _HoldingTheta = (60f + 10f * Mathf.Sin(_HoldingPhi * 0.3f)) * Mathf.Deg2Rad;
+            _HoldingPhi += _w;
+            _tempPos.x = _HoldingRho * Mathf.Sin(_HoldingTheta) * Mathf.Cos(_HoldingPhi);
+            _tempPos.y = _HoldingRho * Mathf.Cos(_HoldingTheta);
+            _tempPos.z = _HoldingRho * Mathf.Sin(_HoldingTheta) * Mathf.Sin(_HoldingPhi);
             transform.localPosition = _tempPos;
         }
     }

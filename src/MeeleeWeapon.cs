@@ -11,7 +11,7 @@ public class MeeleeWeapon : MonoBehaviour
     private GameManager _GameManager;
     public UnitPlayer _UnitPlayer;
     public ParticleSystem _SwingEffect;
-    private Vector3 _onefiveVec = new Vector3(1.5f, 1.5f, 1.5f);
+    private Vector3 _DamagingScale = new Vector3(1.5f, 1.5f, 1.5f);
     private Vector3 _oneVec = new Vector3(1f, 1f, 1f);
     private float _FlyingSPD;
     private float _tempDist;
@@ -117,12 +117,12 @@ public class MeeleeWeapon : MonoBehaviour
             {
                 // Scale is 1.2 plus 0.05 per INT point, so INT 6 gives 1.5. It applies only while
                 // _CanDamage is true, otherwise the scale is 1.
-                _onefiveVec.x = 1.2f + (float)_UnitPlayer._INT * 0.05f;
-                _onefiveVec.y = 1.2f + (float)_UnitPlayer._INT * 0.05f;
-                _onefiveVec.z = 1.2f + (float)_UnitPlayer._INT * 0.05f;
+                _DamagingScale.x = 1.2f + _UnitPlayer._INT * 0.05f;
+                _DamagingScale.y = 1.2f + _UnitPlayer._INT * 0.05f;
+                _DamagingScale.z = 1.2f + _UnitPlayer._INT * 0.05f;
                 if (_CanDamage)
                 {
-                    transform.localScale = _onefiveVec;
+                    transform.localScale = _DamagingScale;
                 }
                 else
                 {
@@ -242,8 +242,6 @@ public class MeeleeWeapon : MonoBehaviour
     }
     private float DistBetweenR(Vector3 _target, Vector3 _seer)
     {
-        float temp;
-        temp = (_target.x - _seer.x) * (_target.x - _seer.x) + (_target.y - _seer.y) * (_target.y - _seer.y) + (_target.z - _seer.z) * (_target.z - _seer.z);
-        return temp;
+        return (_target.x - _seer.x) * (_target.x - _seer.x) + (_target.y - _seer.y) * (_target.y - _seer.y) + (_target.z - _seer.z) * (_target.z - _seer.z);
     }
 }

@@ -17,7 +17,7 @@ public class QUTransformAnimation : MonoBehaviour
     Vector3 _InitLocalScale;
     Vector3 _RotateYRefVec;
     Vector3 _RotateZRefVec;
-    int _tempFrame;
+    int _FrameCount;
     Vector3 _vec3;
 
     void Awake()
@@ -38,7 +38,7 @@ public class QUTransformAnimation : MonoBehaviour
 
     void Update()
     {
-        _tempFrame++;
+        _FrameCount++;
 
         if (_AnimMode == "ROTATEY")
         {
@@ -52,23 +52,23 @@ public class QUTransformAnimation : MonoBehaviour
         {
             // The scale oscillates between 1-A and 1+A times the initial scale; for A = 0.1 that
             // is 0.9 to 1.1.
-            transform.localScale = _InitLocalScale * (1f + _ScalingCosA * Mathf.Sin(_tempFrame * _ScalingCosW));
+            transform.localScale = _InitLocalScale * (1f + _ScalingCosA * Mathf.Sin(_FrameCount * _ScalingCosW));
         }
         else if (_AnimMode == "MARKER")
         {
-            transform.localScale = _InitLocalScale * (1f + _ScalingCosA * Mathf.Sin(_tempFrame * _ScalingCosW));
+            transform.localScale = _InitLocalScale * (1f + _ScalingCosA * Mathf.Sin(_FrameCount * _ScalingCosW));
             transform.Rotate(_RotateYRefVec);
         }
         else if (_AnimMode == "ICON3D")
         {
             // ICON3D oscillates around 1.5 times the initial scale, not 1.
-            transform.localScale = _InitLocalScale * (1.5f + _ScalingCosA * Mathf.Sin(_tempFrame * _ScalingCosW));
+            transform.localScale = _InitLocalScale * (1.5f + _ScalingCosA * Mathf.Sin(_FrameCount * _ScalingCosW));
         }
         else if (_AnimMode == "FLOATING")
         {
             // Translates by a sine of the frame count each frame, so the object bobs rather than
             // drifting.
-            _vec3.y = _MoveSPD * Mathf.Sin(_tempFrame * _ScalingCosW);
+            _vec3.y = _MoveSPD * Mathf.Sin(_FrameCount * _ScalingCosW);
             transform.Translate(_vec3);
         }
     }

@@ -96,38 +96,38 @@ public class UILevelUpWindow : MonoBehaviour
     /// The five STAT types add _LvUpCount to the matching stat; any other type is treated as a
     /// passive and turned on. Derived stats are recomputed afterwards in both cases.
     /// </summary>
-    void    DoSomeThingUp(UnitLvUpComponent _do)
+    void    DoSomeThingUp(UnitLvUpComponent _LvUpComp)
     {
-        if (_do._TypeLvUpComponent == TypeLvUpComponent.STAT_STR)
+        if (_LvUpComp._TypeLvUpComponent == TypeLvUpComponent.STAT_STR)
         {
-            _GameManager._MainPlayer._STR += _do._LvUpCount;
+            _GameManager._MainPlayer._STR += _LvUpComp._LvUpCount;
         }
-        else if (_do._TypeLvUpComponent == TypeLvUpComponent.STAT_CON)
+        else if (_LvUpComp._TypeLvUpComponent == TypeLvUpComponent.STAT_CON)
         {
-            _GameManager._MainPlayer._CON += _do._LvUpCount;
+            _GameManager._MainPlayer._CON += _LvUpComp._LvUpCount;
         }
-        else if (_do._TypeLvUpComponent == TypeLvUpComponent.STAT_DEX)
+        else if (_LvUpComp._TypeLvUpComponent == TypeLvUpComponent.STAT_DEX)
         {
-            _GameManager._MainPlayer._DEX += _do._LvUpCount;
+            _GameManager._MainPlayer._DEX += _LvUpComp._LvUpCount;
         }
-        else if (_do._TypeLvUpComponent == TypeLvUpComponent.STAT_INT)
+        else if (_LvUpComp._TypeLvUpComponent == TypeLvUpComponent.STAT_INT)
         {
-            _GameManager._MainPlayer._INT += _do._LvUpCount;
+            _GameManager._MainPlayer._INT += _LvUpComp._LvUpCount;
         }
-        else if (_do._TypeLvUpComponent == TypeLvUpComponent.STAT_WIS)
+        else if (_LvUpComp._TypeLvUpComponent == TypeLvUpComponent.STAT_WIS)
         {
-            _GameManager._MainPlayer._WIS += _do._LvUpCount;
+            _GameManager._MainPlayer._WIS += _LvUpComp._LvUpCount;
         }
         else
         {
-            TurnOnThePassiveOfMainPlayer(_do._TypeLvUpComponent);
+            TurnOnThePassiveOfMainPlayer(_LvUpComp._TypeLvUpComponent);
             _GameManager.SetUserPassiveInfoToDisplay(_GameManager._MainPlayer);
         }
         
         _GameManager._DataManager._BGMManager.SoundPlay(3);
         
         _GameManager._MainPlayer.DecideUnitPlayerSecondStats();
-        _do = null;
+        _LvUpComp = null;
     }
     
     void    GenerateLvComp1()
@@ -167,9 +167,9 @@ public class UILevelUpWindow : MonoBehaviour
     /// </summary>
     UnitLvUpComponent       GenerateLvUpComp()
     {
-        UnitLvUpComponent       _ULC_buf = null;
+        UnitLvUpComponent       _Picked = null;
         int     _TotalPoss = 0;
-        int     _PossBuf = 0;
+        int     _Roll = 0;
         
         for (int j = 0; j < 100; j++)
         {
@@ -182,28 +182,28 @@ public class UILevelUpWindow : MonoBehaviour
             
             // If every weight is 0, Random.Range(0,0) returns 0, no entry matches, and null is
             // returned.
-            _PossBuf = Random.Range(0, _TotalPoss);
+            _Roll = Random.Range(0, _TotalPoss);
             
             for (int i = 0; i < _GameManager._UnitLvUpComponentList.Count; i++)
             {
-                if (_PossBuf < _GameManager._UnitLvUpComponentList[i]._Poss)
+                if (_Roll < _GameManager._UnitLvUpComponentList[i]._Poss)
                 {
-                    _ULC_buf = _GameManager._UnitLvUpComponentList[i];
+                    _Picked = _GameManager._UnitLvUpComponentList[i];
                     break;
                 }
                 else
-                    _PossBuf -= _GameManager._UnitLvUpComponentList[i]._Poss;
+                    _Roll -= _GameManager._UnitLvUpComponentList[i]._Poss;
             }
             
-            if (_ULC_buf == null)
+            if (_Picked == null)
                 break;
             
             // Passives already turned on are redrawn, up to 100 tries; after that the last draw is
             // returned even when it is already on.
-            if (CheckThePassiveIsOnOfMainPlayer(_ULC_buf._TypeLvUpComponent) == false)
+            if (CheckThePassiveIsOnOfMainPlayer(_Picked._TypeLvUpComponent) == false)
                 break;
         }
-        return _ULC_buf;
+        return _Picked;
     }
     
     /// <summary>
@@ -212,18 +212,18 @@ public class UILevelUpWindow : MonoBehaviour
     /// </summary>
     bool    CheckThePassiveIsOnOfMainPlayer(TypeLvUpComponent _TypeLvUpComponent)
     {
-        bool    _BoolBuf = false;
+        bool    _IsOn = false;
         
         for (int i = 0; i < _GameManager._MainPlayer._CurrPassiveList.Count; i++)
         {
             if (_TypeLvUpComponent == _GameManager._MainPlayer._CurrPassiveList[i]._TypeLvUpComponent)
             {
-                _BoolBuf = _GameManager._MainPlayer._CurrPassiveList[i]._IsOn;
+                _IsOn = _GameManager._MainPlayer._CurrPassiveList[i]._IsOn;
                 break;
             }
         }
         
-        return _BoolBuf;
+        return _IsOn;
     }
     
     void    TurnOnThePassiveOfMainPlayer(TypeLvUpComponent _TypeLvUpComponent)

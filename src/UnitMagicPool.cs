@@ -150,17 +150,17 @@ public class UnitMagicPool : MonoBehaviour
         {
             yield return new WaitForSeconds(0.2f);
 
-            MagicIceSpike sk = FindUnActivatedIceSpike();
-            sk.gameObject.SetActive(true);
-            sk.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
+            MagicIceSpike _Spike = FindUnActivatedIceSpike();
+            _Spike.gameObject.SetActive(true);
+            _Spike.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
             // Spikes step out one forward unit at a time and sink 0.4 per step: i = 0, 1, 2 gives
             // distances 1, 2, 3. The caster's current position is used, so the position and
             // direction arguments are not read.
-            sk.transform.position = _UnitPlayer.transform.position + (_UnitPlayer.transform.forward - _UnitPlayer.transform.up * 0.4f) * (i + 1);
-            sk.transform.localScale = new Vector3(1f, 1f, 1f) * _SpikeLocalScale * _UnitPlayer._INT * 0.15f;
+            _Spike.transform.position = _UnitPlayer.transform.position + (_UnitPlayer.transform.forward - _UnitPlayer.transform.up * 0.4f) * (i + 1);
+            _Spike.transform.localScale = new Vector3(1f, 1f, 1f) * _SpikeLocalScale * _UnitPlayer._INT * 0.15f;
             // Pointing away from the planet centre stands the spike up on the curved surface.
-            sk.transform.forward = -_UnitPlayer._MotherPlanet.transform.position + sk.transform.position;
-            sk._UnitMagicPool = this;
+            _Spike.transform.forward = -_UnitPlayer._MotherPlanet.transform.position + _Spike.transform.position;
+            _Spike._UnitMagicPool = this;
         }
     }
     private MagicIceSpike FindUnActivatedIceSpike()
@@ -254,26 +254,26 @@ public class UnitMagicPool : MonoBehaviour
     }
     public void CastCallingMultipleIceWaveFoward()
     {
-        int _SC;
+        int _SummonCount;
 
         if (_UnitPlayer._INT + _UnitPlayer._INTGem > 20)
         {
-            _SC = 6;
+            _SummonCount = 6;
         }
         else if (_UnitPlayer._INT + _UnitPlayer._INTGem > 15)
         {
-            _SC = 5;
+            _SummonCount = 5;
         }
         else if (_UnitPlayer._INT + _UnitPlayer._INTGem > 10)
         {
-            _SC = 4;
+            _SummonCount = 4;
         }
         else
         {
-            _SC = 3;
+            _SummonCount = 3;
         }
 
-        StartCoroutine(CastCallingMultipleIceWaveFowardIEnum(_SC));
+        StartCoroutine(CastCallingMultipleIceWaveFowardIEnum(_SummonCount));
     }
     private IEnumerator CastCallingMultipleIceWaveFowardIEnum(int _SummonCount)
     {
@@ -443,12 +443,12 @@ public class UnitMagicPool : MonoBehaviour
 
     public void DirectSpawnDarkStomp(Vector3 position, Vector3 direction)
     {
-        MagicDarkStomp sk = FindUnActivatedDarkStomp();
-        sk.gameObject.SetActive(true);
-        sk.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
-        sk.transform.position = _UnitPlayer.transform.position + _UnitPlayer.transform.forward * 2.5f - _UnitPlayer.transform.up * 0.4f;
-        sk.transform.forward = -_UnitPlayer._MotherPlanet.transform.position + sk.transform.position;
-        sk._UnitMagicPool = this;
+        MagicDarkStomp _Stomp = FindUnActivatedDarkStomp();
+        _Stomp.gameObject.SetActive(true);
+        _Stomp.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
+        _Stomp.transform.position = _UnitPlayer.transform.position + _UnitPlayer.transform.forward * 2.5f - _UnitPlayer.transform.up * 0.4f;
+        _Stomp.transform.forward = -_UnitPlayer._MotherPlanet.transform.position + _Stomp.transform.position;
+        _Stomp._UnitMagicPool = this;
     }
     private MagicDarkStomp FindUnActivatedDarkStomp()
     {
@@ -479,14 +479,14 @@ public class UnitMagicPool : MonoBehaviour
         {
             yield return new WaitForSeconds(0.2f);
 
-            MagicDarkStomp sk = FindUnActivatedDarkStomp();
-            sk.gameObject.SetActive(true);
-            sk.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
+            MagicDarkStomp _Stomp = FindUnActivatedDarkStomp();
+            _Stomp.gameObject.SetActive(true);
+            _Stomp.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
             // Offsets of (i - 1) * 2 place the three stomps at -2, 0 and +2 units to the caster's
             // right, forming a wall 2 units ahead.
-            sk.transform.position = _UnitPlayer.transform.position + _UnitPlayer.transform.forward * 2 - _UnitPlayer.transform.up * 0.4f + _UnitPlayer.transform.right * 2 * (i-1);
-            sk.transform.forward = -_UnitPlayer._MotherPlanet.transform.position + sk.transform.position;
-            sk._UnitMagicPool = this;
+            _Stomp.transform.position = _UnitPlayer.transform.position + _UnitPlayer.transform.forward * 2 - _UnitPlayer.transform.up * 0.4f + _UnitPlayer.transform.right * 2 * (i-1);
+            _Stomp.transform.forward = -_UnitPlayer._MotherPlanet.transform.position + _Stomp.transform.position;
+            _Stomp._UnitMagicPool = this;
         }
 
         // Runs after all three stomps are placed, so every active stomp in the pool is enhanced,
@@ -502,44 +502,44 @@ public class UnitMagicPool : MonoBehaviour
 
     public void DirectSpawnDarkPillar(Vector3 position, Vector3 direction)
     {
-        MagicDarkPillar sk = FindUnActivatedDarkPillar();
-        sk.gameObject.SetActive(true);
-        sk.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
-        sk.transform.position = _UnitPlayer.transform.position + _UnitPlayer.transform.forward * 2.5f - _UnitPlayer.transform.up * 0.4f;
+        MagicDarkPillar _Pillar = FindUnActivatedDarkPillar();
+        _Pillar.gameObject.SetActive(true);
+        _Pillar.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
+        _Pillar.transform.position = _UnitPlayer.transform.position + _UnitPlayer.transform.forward * 2.5f - _UnitPlayer.transform.up * 0.4f;
         // Setting up, not forward, aligns the pillar's vertical axis with the planet's surface
         // normal.
-        sk.transform.up = sk.transform.position - _UnitPlayer._MotherPlanet.transform.position;
-        sk._UnitMagicPool = this;
+        _Pillar.transform.up = _Pillar.transform.position - _UnitPlayer._MotherPlanet.transform.position;
+        _Pillar._UnitMagicPool = this;
     }
     private MagicDarkPillar FindUnActivatedDarkPillar()
     {
-        MagicDarkPillar _DarkStomp = null;
+        MagicDarkPillar _DarkPillar = null;
 
         for (int i = 0; i < _WholeMagicDarkPillarList.Count; i++)
         {
             if (!_WholeMagicDarkPillarList[i].gameObject.activeSelf)
             {
-                _DarkStomp = _WholeMagicDarkPillarList[i];
+                _DarkPillar = _WholeMagicDarkPillarList[i];
             }
         }
 
-        if (_DarkStomp == null)
+        if (_DarkPillar == null)
         {
             return null;
         }
-        return _DarkStomp;
+        return _DarkPillar;
     }
 
     public void DirectSpawnHellGate(Vector3 position, Vector3 direction)
     {
-        MagicHellGate sk = FindUnActivatedHellGate();
-        sk.gameObject.SetActive(true);
-        sk.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
+        MagicHellGate _Gate = FindUnActivatedHellGate();
+        _Gate.gameObject.SetActive(true);
+        _Gate.transform.SetParent(_UnitPlayer._MotherPlanet.transform);
         // Unlike the other spawners, this uses the passed position as its base. It places the gate
         // 10.5 units ahead of the caster and turns it to face back toward the caster.
-        sk.transform.position = position + _UnitPlayer.transform.forward * 10.5f + _UnitPlayer.transform.up * 0.8f;
-        sk.transform.forward = -sk.transform.position + _UnitPlayer.transform.position;
-        sk._UnitMagicPool = this;
+        _Gate.transform.position = position + _UnitPlayer.transform.forward * 10.5f + _UnitPlayer.transform.up * 0.8f;
+        _Gate.transform.forward = -_Gate.transform.position + _UnitPlayer.transform.position;
+        _Gate._UnitMagicPool = this;
     }
     private MagicHellGate FindUnActivatedHellGate()
     {
@@ -597,8 +597,8 @@ public class UnitMagicPool : MonoBehaviour
                 // whole cone is 80 degrees wide. The candidate must not sit exactly on the caster,
                 // because normalizing a zero vector gives a zero direction, which reads as 90
                 // degrees.
-                float testR = Mathf.Acos(Vector3.Dot(transform.forward, (_GameManager._CurrPlayerList[i].transform.position - transform.position).normalized)) * Mathf.Rad2Deg;
-                if (testR < _deg)
+                float _AngleDeg = Mathf.Acos(Vector3.Dot(transform.forward, (_GameManager._CurrPlayerList[i].transform.position - transform.position).normalized)) * Mathf.Rad2Deg;
+                if (_AngleDeg < _deg)
                 {
                     _closestTargetR = DistBetweenR(_GameManager._CurrPlayerList[i].transform.position, transform.position);
                     _MagicATKTarget = _GameManager._CurrPlayerList[i];
@@ -631,8 +631,7 @@ public class UnitMagicPool : MonoBehaviour
 
     private float DistBetweenR(Vector3 _target, Vector3 _seer)
     {
-        float _distBetweenR = (_target.x - _seer.x) * (_target.x - _seer.x) + (_target.y - _seer.y) * (_target.y - _seer.y) + (_target.z - _seer.z) * (_target.z - _seer.z);
-        return _distBetweenR;
+        return (_target.x - _seer.x) * (_target.x - _seer.x) + (_target.y - _seer.y) * (_target.y - _seer.y) + (_target.z - _seer.z) * (_target.z - _seer.z);
     }
 
 }

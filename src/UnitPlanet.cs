@@ -231,10 +231,10 @@ public class UnitPlanet : MonoBehaviour
             // integer Range(3, 15) gives a whole-number radius from 3 to 14.
             float _Theta = UnityEngine.Random.Range(0f, 100f);
             float _Phi = UnityEngine.Random.Range(0f, 100f);
-            float _DistY = UnityEngine.Random.Range(3, 15);
+            float _Radius = UnityEngine.Random.Range(3, 15);
 
-            _ChangingChar.transform.localPosition = new Vector3(_DistY * Mathf.Sin(_Theta) * Mathf.Cos(_Phi), _DistY * Mathf.Cos(_Theta),
-                _DistY * Mathf.Sin(_Theta) * Mathf.Sin(_Phi));
+            _ChangingChar.transform.localPosition = new Vector3(_Radius * Mathf.Sin(_Theta) * Mathf.Cos(_Phi), _Radius * Mathf.Cos(_Theta),
+                _Radius * Mathf.Sin(_Theta) * Mathf.Sin(_Phi));
 
             _ChangingChar.gameObject.SetActive(true);
             // Start is called by hand because a reused pooled character has already had its Unity
@@ -277,22 +277,22 @@ public class UnitPlanet : MonoBehaviour
 
             float _Theta = UnityEngine.Random.Range(0f, 100f);
             float _Phi = UnityEngine.Random.Range(0f, 100f);
-            float _DistY;
+            float _Radius;
             
             if(_ChangingChar._CurrTeamType == TeamType.Zombie)
             {
                 // The integer Range(2, 4) gives radius 2 or 3, so zombies appear nearer the centre
                 // than players. The else branch never runs, because only Zombie-team picks reach
                 // this point.
-                _DistY = UnityEngine.Random.Range(2, 4);
+                _Radius = UnityEngine.Random.Range(2, 4);
             }
             else
             {
-                _DistY = UnityEngine.Random.Range(3, 15);
+                _Radius = UnityEngine.Random.Range(3, 15);
             }
 
-            _ChangingChar.transform.localPosition = new Vector3(_DistY * Mathf.Sin(_Theta) * Mathf.Cos(_Phi), _DistY * Mathf.Cos(_Theta),
-                _DistY * Mathf.Sin(_Theta) * Mathf.Sin(_Phi));
+            _ChangingChar.transform.localPosition = new Vector3(_Radius * Mathf.Sin(_Theta) * Mathf.Cos(_Phi), _Radius * Mathf.Cos(_Theta),
+                _Radius * Mathf.Sin(_Theta) * Mathf.Sin(_Phi));
 
             _ChangingChar.gameObject.SetActive(true);
             _ChangingChar.Start();
@@ -338,10 +338,10 @@ public class UnitPlanet : MonoBehaviour
             float _Theta = UnityEngine.Random.Range(0f, 100f);
             float _Phi = UnityEngine.Random.Range(0f, 100f);
             // Radius 20 to 24 puts the boss farther out than ordinary players.
-            float _DistY = UnityEngine.Random.Range(20, 25);
+            float _Radius = UnityEngine.Random.Range(20, 25);
 
-            _ChangingChar.transform.localPosition = new Vector3(_DistY * Mathf.Sin(_Theta) * Mathf.Cos(_Phi), _DistY * Mathf.Cos(_Theta),
-                _DistY * Mathf.Sin(_Theta) * Mathf.Sin(_Phi));
+            _ChangingChar.transform.localPosition = new Vector3(_Radius * Mathf.Sin(_Theta) * Mathf.Cos(_Phi), _Radius * Mathf.Cos(_Theta),
+                _Radius * Mathf.Sin(_Theta) * Mathf.Sin(_Phi));
 
             _ChangingChar.gameObject.SetActive(true);
             _ChangingChar.Start();

@@ -237,8 +237,8 @@ public class UnitPlayer : MonoBehaviour
         {
             for (int i = 0; i < _Info._CurrPassiveList.Count; i++)
             {
-                UnitPassive _P = _Info._CurrPassiveList[i];
-                _CurrPassiveList.Add(new UnitPassive(_P._Num, _P._TypeLvUpComponent, _P._Name, _P._Des, _P._IsOn));
+                UnitPassive _Passive = _Info._CurrPassiveList[i];
+                _CurrPassiveList.Add(new UnitPassive(_Passive._Num, _Passive._TypeLvUpComponent, _Passive._Name, _Passive._Des, _Passive._IsOn));
             }
         }
     }
@@ -1030,8 +1030,8 @@ public class UnitPlayer : MonoBehaviour
             {
                 continue;
             }
-            float _Deg = Mathf.Acos(Mathf.Clamp(Vector3.Dot(transform.forward, _To.normalized), -1f, 1f)) * Mathf.Rad2Deg;
-            if (_Deg < _deg)
+            float _Angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(transform.forward, _To.normalized), -1f, 1f)) * Mathf.Rad2Deg;
+            if (_Angle < _deg)
             {
                 _TargetEnemyPlayer = _Other;
                 _ClosestR = Vector3.Dot(_To, _To);

@@ -10,8 +10,7 @@ public class UnitTransform : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by a gate once the unit belongs to another planet. Neither the name nor the gate says
-    /// more, so this only does the least the caller needs: it stands the unit upright toward its
+    /// Called by a gate once the unit belongs to another planet: stands the unit upright toward its
     /// new mother planet, so gravity pulls it feet first.
     /// </summary>
     public void BeJaminie()
