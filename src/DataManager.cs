@@ -137,12 +137,12 @@ public class DataManager : MonoBehaviour {
 
             if (i < 40)
             {
-                _VarExpTable[i] = (int)((float)(_VarExpTable[i - 1]) * 1.2f) + 10 * i;
+                _VarExpTable[i] = (int)(_VarExpTable[i - 1] * 1.2f) + 10 * i;
                 _ExpTable[i] = _ExpTable[i - 1] + _VarExpTable[i];
             }
             else
             {
-                _VarExpTable[i] = (int)((float)(_VarExpTable[i - 1]) * 1.05f) + 10 * i;
+                _VarExpTable[i] = (int)(_VarExpTable[i - 1] * 1.05f) + 10 * i;
                 _ExpTable[i] = _ExpTable[i - 1] + _VarExpTable[i];
             }
         }
@@ -490,11 +490,9 @@ public class DataManager : MonoBehaviour {
     /// </summary>
     public string GetAnyName()
     {
-        string _Name = string.Empty;
         // The int overload of Random.Range excludes the upper bound, so the index is always valid
         // while the pool is non-empty.
-        _Name = _NamePoolList[UnityEngine.Random.Range(0, _NamePoolList.Count)];
-        return _Name;
+        return _NamePoolList[UnityEngine.Random.Range(0, _NamePoolList.Count)];
     }
 
     /// <summary>
@@ -900,12 +898,12 @@ public class DataManager : MonoBehaviour {
 
 
 
-    public void ReportHowManyPlayTimes(int score)
+    public void ReportHowManyPlayTimes(int playCount)
     {
         if (Social.Active.localUser.authenticated)
         {
             //로그인 되면 총 게임한 횟수 집어넣기.
-            Social.Active.ReportScore(score, "YOUR_PLAY_COUNT_LEADERBOARD_ID", (bool success) =>
+            Social.Active.ReportScore(playCount, "YOUR_PLAY_COUNT_LEADERBOARD_ID", (bool success) =>
             {
             });
         }

@@ -119,8 +119,6 @@ public class MainCameraManager : MonoBehaviour
     /// </summary>
     private float DistBetweenR(Vector3 _target, Vector3 _seer)
     {
-        float temp;
-        temp = (_target.x - _seer.x) * (_target.x - _seer.x) + (_target.y - _seer.y) * (_target.y - _seer.y) + (_target.z - _seer.z) * (_target.z - _seer.z);
-        return temp;
+        return (_target.x - _seer.x) * (_target.x - _seer.x) + (_target.y - _seer.y) * (_target.y - _seer.y) + (_target.z - _seer.z) * (_target.z - _seer.z);
     }
 }

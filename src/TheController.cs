@@ -128,8 +128,8 @@ public class TheController : MonoBehaviour
             if (_MainPlayer._MaxHP != 0)
             {
                 // Bar fill is set through the X scale, so 50 of 200 HP gives 0.25.
-                _HPBar.transform.localScale = new Vector3((float)_MainPlayer._CurrHP / (float)_MainPlayer._MaxHP, 1, 1);
-                _MPBar.transform.localScale = new Vector3((float)_MainPlayer._CurrMP / (float)_MainPlayer._MaxMP, 1, 1);
+                _HPBar.transform.localScale = new Vector3((float)_MainPlayer._CurrHP / _MainPlayer._MaxHP, 1, 1);
+                _MPBar.transform.localScale = new Vector3((float)_MainPlayer._CurrMP / _MainPlayer._MaxMP, 1, 1);
                 _PlayerLvText.text = _MainPlayer._CurrLevel + string.Empty;
             }
         }

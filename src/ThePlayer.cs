@@ -41,7 +41,7 @@ public class ThePlayer : MonoBehaviour
         // If neither lookup finds a DataManager, the character check below throws a
         // NullReferenceException.
         if(_DataManager == null)
-            _DataManager = GameObject.Find("DataManager").gameObject.GetComponent<DataManager>();
+            _DataManager = GameObject.Find("DataManager").GetComponent<DataManager>();
 
         //========================================================================
         // 임시 플레이어
@@ -312,13 +312,13 @@ public class ThePlayer : MonoBehaviour
         {
             // Parenting first and then setting localPosition places the player at the same offset,
             // (-2.63, 1.58, -0.91), relative to either start planet.
-            transform.gameObject.transform.SetParent(_StartPlanetInStageMode.transform);
-            transform.gameObject.transform.localPosition = new Vector3(-2.63f, 1.58f, -0.91f);
+            transform.SetParent(_StartPlanetInStageMode.transform);
+            transform.localPosition = new Vector3(-2.63f, 1.58f, -0.91f);
         }
         else
         {
-            transform.gameObject.transform.SetParent(_StartPlanetInArena.transform);
-            transform.gameObject.transform.localPosition = new Vector3(-2.63f, 1.58f, -0.91f);
+            transform.SetParent(_StartPlanetInArena.transform);
+            transform.localPosition = new Vector3(-2.63f, 1.58f, -0.91f);
             // Only arena modes set _MotherPlanet, from the UnitPlanet on the new parent chain.
             // Stage mode leaves it as the unit already had it.
             _GameManager._MainPlayer._MotherPlanet = GetComponentInParent<UnitPlanet>();

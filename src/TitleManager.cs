@@ -103,20 +103,20 @@ public class TitleManager : MonoBehaviour
         if(_Mode == 0)
         {
             _DataManager._CurrGameMode = GameMode.Stage;
-            _Mars.gameObject.SetActive(true);
-            _Earth.gameObject.SetActive(false);
+            _Mars.SetActive(true);
+            _Earth.SetActive(false);
         }
         else if(_Mode == 1)
         {
             _DataManager._CurrGameMode = GameMode.BattleRoyale;
-            _Mars.gameObject.SetActive(false);
-            _Earth.gameObject.SetActive(true);
+            _Mars.SetActive(false);
+            _Earth.SetActive(true);
         }
         else if (_Mode == 2)
         {
             _DataManager._CurrGameMode = GameMode.TeamDeathMatch;
-            _Mars.gameObject.SetActive(false);
-            _Earth.gameObject.SetActive(true);
+            _Mars.SetActive(false);
+            _Earth.SetActive(true);
         }
 
         //========================================================
@@ -189,8 +189,7 @@ public class TitleManager : MonoBehaviour
     public int CalGemUpPrice(int _CurrGem)
     {
         // The price grows linearly: gem level 0 costs 10, level 4 costs 50.
-        int _Price = (_CurrGem + 1) * 10;
-        return _Price;
+        return (_CurrGem + 1) * 10;
     }
 
 

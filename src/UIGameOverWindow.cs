@@ -80,7 +80,7 @@ public class UIGameOverWindow : MonoBehaviour
         
         if (_GameManager._residualResurrectionCount > 0)
         {
-            _ResurrectBTNCover.gameObject.SetActive(false);
+            _ResurrectBTNCover.SetActive(false);
             _ResurrectBTN.enabled = true;
             // The total of 2 is written into the text; the real remaining count comes from
             // GameManager.
@@ -90,7 +90,7 @@ public class UIGameOverWindow : MonoBehaviour
         }
         else
         {
-            _ResurrectBTNCover.gameObject.SetActive(true);
+            _ResurrectBTNCover.SetActive(true);
             _ResurrectBTN.enabled = false;
             _ResurrectDesText.text = "부활 불가";
             _ReTryGuideText.text = "더 이상 부활이 불가능합니다.";

@@ -29,7 +29,7 @@ public class UIUnitPlayerInfo : MonoBehaviour
         // short delay.
         if (_UnitPlayer._IsPlayer)
         {
-            _HPBarTotal.gameObject.SetActive(false);
+            _HPBarTotal.SetActive(false);
         }
         else
         {
@@ -107,7 +107,7 @@ public class UIUnitPlayerInfo : MonoBehaviour
         {
             if (_UnitPlayer._IsDeath && _UnitPlayer._IsPlayer == false)
             {
-                _HPBarTotal.gameObject.SetActive(false);
+                _HPBarTotal.SetActive(false);
                 _NameText.gameObject.SetActive(false);
                 return;
             }
@@ -133,8 +133,8 @@ public class UIUnitPlayerInfo : MonoBehaviour
             // bar's x scale is 0.25.
             if (_UnitPlayer._MaxHP != 0)
             {
-                _HPVector.x = ((float)_UnitPlayer._CurrHP / (float)_UnitPlayer._MaxHP);
-                _HPBar.gameObject.transform.localScale = _HPVector;
+                _HPVector.x = (float)_UnitPlayer._CurrHP / _UnitPlayer._MaxHP;
+                _HPBar.transform.localScale = _HPVector;
             }
             _NameText.text = "Lv." + _UnitPlayer._CurrLevel + " " + _UnitPlayer._Name;
         }

@@ -42,10 +42,9 @@ public class UtilManager : MonoBehaviour
 
     public int GetCurrentTime()
     {
-        System.DateTime currentDate = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+        System.DateTime unixEpoch = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
         // Whole seconds since the Unix epoch in UTC; the int cast overflows after the year 2038.
-        int segment = (int)(System.DateTime.UtcNow - currentDate).TotalSeconds;
-        return segment;
+        return (int)(System.DateTime.UtcNow - unixEpoch).TotalSeconds;
     }
 
     public void CreateJsonFile(string strFileName, object objValue)

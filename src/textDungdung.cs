@@ -37,7 +37,7 @@ public class textDungdung : MonoBehaviour
             // with fT in 0.02 to 0.04, one full swing takes about 157 to 314 frames.
             currVec.y = currVec.y + Mathf.Sin(iFrame * fT) * fA;
             iFrame++;
-            transform.localPosition = new Vector3(currVec.x, currVec.y, currVec.z);
+            transform.localPosition = currVec;
         }
     }
     
