@@ -62,7 +62,7 @@ public class CombatTests
     static int[] Stats(UnitPlayer u) => new[] { u._STR, u._CON, u._DEX, u._INT, u._WIS };
 
     [Fact]
-    public void J13_SwingHurtsAZombieKnocksItDownAndTheKillPaysExpAndScore()
+    public void SwingHurtsAZombieKnocksItDownAndTheKillPaysExpAndScore()
     {
         var gm = Quiet();
         var ken = gm._MainPlayer;
@@ -268,7 +268,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J17_LevelUpWindowOffersThreeChoicesAndKeepsTimeSlowUntilEveryPick()
+    public void LevelUpWindowOffersThreeChoicesAndKeepsTimeSlowUntilEveryPick()
     {
         var gm = Quiet();
         var ken = gm._MainPlayer;
@@ -330,7 +330,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J14_PlanetsSummonTenZombieDeathsBringTheBossItsDeathOpensTheGateToEarth()
+    public void PlanetsSummonTenZombieDeathsBringTheBossItsDeathOpensTheGateToEarth()
     {
         var gm = Play.Game1(CharacterType.Ken);
         var ken = gm._MainPlayer;
@@ -392,7 +392,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J16_GemsDropFallToThePlanetAndAreCollectedTwiceOverWithTheCollector()
+    public void GemsDropFallToThePlanetAndAreCollectedTwiceOverWithTheCollector()
     {
         var gm = Quiet();
         var dm = DataManager.Instance;
@@ -424,7 +424,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J19_GameOverShowsTipAndScoreResurrectsTwiceThenRetryResetsTheHeroOrGoesToTitle()
+    public void GameOverShowsTipAndScoreResurrectsTwiceThenRetryResetsTheHeroOrGoesToTitle()
     {
         var gm = Quiet();
         var dm = DataManager.Instance;
@@ -465,7 +465,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J22_BossKillUnlocksTheAchievementAndTheGameOverScoreIsRankedAndShown()
+    public void BossKillUnlocksTheAchievementAndTheGameOverScoreIsRankedAndShown()
     {
         var gm = Quiet();
         var ken = gm._MainPlayer;

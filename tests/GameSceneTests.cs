@@ -4,9 +4,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Scene 1 as a person plays it: the drop from the title (J9), the start (J10), stick and buttons
-/// (J11), the status window (J18), floating texts and labels (J20), camera modes (J21), light and
-/// balancer (J23), and the rules these rest on.
+/// Scene 1 as a person plays it: the drop from the title, the start, stick and buttons, the status
+/// window, floating texts and labels, camera modes, light and balancer, and the rules these rest on.
 /// </summary>
 public class GameSceneTests
 {
@@ -31,7 +30,7 @@ public class GameSceneTests
     [InlineData("Drop", GameMode.Stage, "Mars")]
     [InlineData("DropBattleRoyale", GameMode.BattleRoyale, "Earth")]
     [InlineData("DropTeamDeathMatch", GameMode.TeamDeathMatch, "Earth")]
-    public void J9_DropFromTheTitleLoadsTheGameInThatModeOnItsPlanet(string drop, GameMode mode, string planet)
+    public void DropFromTheTitleLoadsTheGameInThatModeOnItsPlanet(string drop, GameMode mode, string planet)
     {
         var gm = Play.Game1(CharacterType.Ken, drop);
 
@@ -44,7 +43,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J9_RandomHeroIsDrawnAndTheGameLoadsAfterTheAd()
+    public void RandomHeroIsDrawnAndTheGameLoadsAfterTheAd()
     {
         Play.Title(3);
         var dm = DataManager.Instance;
@@ -64,7 +63,7 @@ public class GameSceneTests
 
     [Theory]
     [MemberData(nameof(HeroTests.Heroes), MemberType = typeof(HeroTests))]
-    public void J10_ChosenHeroIsActiveSeatedOnItsPlanetWithTheCameraAttached(CharacterType type)
+    public void ChosenHeroIsActiveSeatedOnItsPlanetWithTheCameraAttached(CharacterType type)
     {
         var gm = Play.Game1(type);
         var hero = gm._MainPlayer;
@@ -87,7 +86,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J11_StickWalksTheHeroOverThePlanetAndStickOffWaits()
+    public void StickWalksTheHeroOverThePlanetAndStickOffWaits()
     {
         var hero = Play.Game1(CharacterType.Ken)._MainPlayer;
         Vector3 start = OnPlanet(hero);
@@ -114,7 +113,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J11_ButtonsOneToFiveRunActionsOneToFiveAndTheHudFollows()
+    public void ButtonsOneToFiveRunActionsOneToFiveAndTheHudFollows()
     {
         var gm = Play.Game1(CharacterType.Reiji);
         var hero = gm._MainPlayer;
@@ -184,7 +183,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J18_StatusWindowPausesSlowsTimeAndShowsLiveStats()
+    public void StatusWindowPausesSlowsTimeAndShowsLiveStats()
     {
         var gm = Play.Game1(CharacterType.Ken);
         var hero = gm._MainPlayer;
@@ -216,7 +215,7 @@ public class GameSceneTests
     [InlineData("Drop")]
     [InlineData("DropTeamDeathMatch")]
     [InlineData("DropBattleRoyale")]
-    public void J20_FloatingTextRisesAndFadesAndLabelsAreColouredByMode(string drop)
+    public void FloatingTextRisesAndFadesAndLabelsAreColouredByMode(string drop)
     {
         var gm = Play.Game1(CharacterType.Reiji, drop);
         Play.Do("wait 3");
@@ -273,7 +272,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J21_CamButtonsSetTheFourCameraPoses()
+    public void CamButtonsSetTheFourCameraPoses()
     {
         var gm = Play.Game1(CharacterType.Ken);
         var cam = gm._MainCamera.GetComponent<MainCameraManager>();
@@ -292,7 +291,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J23_LightFollowsTheHeroAndTheBalancerKeepsItUprightAcrossThePlanet()
+    public void LightFollowsTheHeroAndTheBalancerKeepsItUprightAcrossThePlanet()
     {
         var gm = Play.Game1(CharacterType.Ken);
         var hero = gm._MainPlayer;

@@ -4,8 +4,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J12 (each hero's actions, design §5) and J15 (AI players and zombies), played on the host's game
-// scene with the on-screen buttons.
+// Each hero's actions, and AI players and zombies, played on the host's game scene with the
+// on-screen buttons.
 public class HeroTests
 {
     /// <summary>Drops the hero at the level from a fresh title and waits until it stands on its

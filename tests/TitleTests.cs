@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// The title jobs (design §7 J1-J8, J23), each played through the host's title scene and commands.
+// The title jobs, each played through the host's title scene and commands.
 public class TitleTests
 {
     static DataManager Data => DataManager.Instance;
@@ -29,7 +29,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J1_FirstStartSignsInReadiesAdsPlaysTitleMusicAndGlidesToTheTitleUI()
+    public void FirstStartSignsInReadiesAdsPlaysTitleMusicAndGlidesToTheTitleUI()
     {
         Random.InitState(1);
         Application.dataPath = TestWorld.NewDataPath();
@@ -63,7 +63,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J2_BrowsingToALockedHeroShowsItsPriceInRedAndHidesTheDropButtons()
+    public void BrowsingToALockedHeroShowsItsPriceInRedAndHidesTheDropButtons()
     {
         Play.Title();
         Data._UserTear = 100;   // another hero's gem does not pay for Faye
@@ -118,7 +118,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J3_BuyingALockedHeroNeedsItsGemsThenPaysUnlocksAndSaves()
+    public void BuyingALockedHeroNeedsItsGemsThenPaysUnlocksAndSaves()
     {
         Play.Title();
         Play.Do("tap Right", "tap Buy");
@@ -141,7 +141,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J4_StatusWindowShowsTheHeroAndAGemUpgradeIsPaidAndSaved()
+    public void StatusWindowShowsTheHeroAndAGemUpgradeIsPaidAndSaved()
     {
         Play.Title();
         Data._UserHeart = 10;
@@ -174,7 +174,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J5_RewardedAdPaysTheOfferedGemsOnlyWhenWatchedToTheEnd()
+    public void RewardedAdPaysTheOfferedGemsOnlyWhenWatchedToTheEnd()
     {
         Play.Title();
 
@@ -197,7 +197,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J6_OptionsOpenOnEscapeToggleMusicAndSoundShowTheBoardAndExitSaves()
+    public void OptionsOpenOnEscapeToggleMusicAndSoundShowTheBoardAndExitSaves()
     {
         Play.Title();
         var options = Play.One<UIOptionWindow>();
@@ -228,7 +228,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J7_ReviewPromptComesAfterTenPlaysOpensTheStoreAndStaysAnswered()
+    public void ReviewPromptComesAfterTenPlaysOpensTheStoreAndStaysAnswered()
     {
         const int seed = 35; // one whose 20% roll shows the prompt
         Play.Title();
@@ -255,7 +255,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J8_AnUpgradeAndAPurchaseAreThereOnTheNextRunOfTheHost()
+    public void AnUpgradeAndAPurchaseAreThereOnTheNextRunOfTheHost()
     {
         Play.Title();
         Data._UserHeart = 30;
@@ -284,7 +284,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J23_TitleOrnamentsBobSpinFadeAndShowTheHerosGem()
+    public void TitleOrnamentsBobSpinFadeAndShowTheHerosGem()
     {
         Play.Title();
         Transform title = GameObject.Find("Title").transform;
